@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.Phone.Controls;
+using Microsoft.Phone.Shell;
+using Safehouse.ContactModel;
+using Safehouse.CategoryModel;
+using System.IO.IsolatedStorage;
+
+namespace Safehouse
+{
+    public partial class ChangeCategory : PhoneApplicationPage
+    {
+
+        int category = 1;
+        IsolatedStorageSettings settings = IsolatedStorageSettings.ApplicationSettings;
+
+        public ChangeCategory()
+        {
+            InitializeComponent();
+            IEnumerable<ContactCategory> results = from ContactCategory todo in App.ViewModel2.AllContactCategories.Cast<ContactCategory>()
+                                                   select todo;
+            listPicker.ItemsSource = App.ViewModel2.AllContactCategories;
+        }
+
+        protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
+        {
+            if ((bool)settings["UserLoggedIn"] == false)
+            {
+                loginpopup.IsOpen = true;
+            }
+
+            var ContactToShow = (from SafehouseContact todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>()
+                                 where todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])
+                                 select todo).FirstOrDefault();
+
+            ContactNameBlock.Text = ContactToShow.LFNname;
+
+            var PreviousCategory = (from ContactCategory todo in App.ViewModel2.AllContactCategories.Cast<ContactCategory>()
+                                    where todo.Id == ContactToShow.CategoryId
+                                    select todo).FirstOrDefault();
+
+            CategoryBlock.Text = PreviousCategory.Name;
+
+             
+        }
+
+        private void listPicker_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ListPicker temp = sender as ListPicker;
+
+            ListPickerItem item = listPicker.ItemContainerGenerator.ContainerFromItem(temp.SelectedItem) as ListPickerItem;
+
+            ContactCategory SelectedCategory = temp.SelectedItem as ContactCategory;
+
+            category = SelectedCategory.Id;
+        }
+
+        private void Save_Click(object sender, EventArgs e)
+        {
+            var ContactToSave = (from SafehouseContact todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>()
+                                 where todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])
+                                 select todo).FirstOrDefault();
+
+            ContactToSave.CategoryId = category;
+
+            App.ViewModel.SaveChangesToDB();
+
+            App.ViewModel.LoadCollectionsFromDatabase();
+
+            String redirectString = String.Format("/ContactsPage.xaml?categoryid={0}",
+                category);
+            this.NavigationService.Navigate(new Uri(redirectString, UriKind.Relative));
+
+        }
+
+        private void Cancel_Click(object sender, EventArgs e)
+        {
+            NavigationService.GoBack();
+        }
+
+        private void popupokbtn_Click(object sender, RoutedEventArgs e)
+        {
+            if (passwordbox.Password == (string)settings["UserPassword"])
+            {
+                settings["UserLoggedIn"] = true;
+                loginpopup.IsOpen = false;
+            }
+        }
+
+    }
+}
