@@ -69,6 +69,7 @@ namespace Safehouse
             IEnumerable<SafehouseContact> thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() select todo;
             int itemsCounter = 0;
             int chosenitem = 0;
+            ContactsPivot.Items.Clear();
             foreach (ContactCategory category in App.ViewModel2.AllContactCategories)
             {
                 PivotItem pi = new PivotItem();
@@ -85,7 +86,10 @@ namespace Safehouse
                 {
                     listBox[itemsCounter].ItemTemplate = base.Resources["ContactItemTemplateLFN"] as DataTemplate;
                     thespecificcontactcollectiontobind = (from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() where todo.CategoryId == category.Id select todo).OrderBy(todo => todo.LFNname).Take(5);
-                    this.ApplicationBar.MenuItems.Add(MenuItem1);
+                    if (!this.ApplicationBar.MenuItems.Contains(MenuItem1))
+                    {
+                        this.ApplicationBar.MenuItems.Add(MenuItem1);
+                    }
 
                 }
                 if ((Application.Current as App).IsTrial == false)

@@ -70,21 +70,21 @@ namespace Safehouse
                         townBox.Text = a.editContact.HomeCity;
                         countyBox.Text = a.editContact.HomeCounty;
                         postcodeBox.Text = a.editContact.HomePostcode;
-                        countryBox.Text = a.editContact.HomeCounty;
+                        countryBox.Text = a.editContact.HomeCountry;
 			            break;
 		            case 1:
                         streetBox.Text = a.editContact.WorkStreet;
                         townBox.Text = a.editContact.WorkCity;
                         countyBox.Text = a.editContact.WorkCounty;
                         postcodeBox.Text = a.editContact.WorkPostcode;
-                        countryBox.Text = a.editContact.WorkCounty;
+                        countryBox.Text = a.editContact.WorkCountry;
 			            break;
 		            case 2:
                         streetBox.Text = a.editContact.OtherStreet;
                         townBox.Text = a.editContact.OtherCity;
                         countyBox.Text = a.editContact.OtherCounty;
                         postcodeBox.Text = a.editContact.OtherPostcode;
-                        countryBox.Text = a.editContact.OtherCounty;
+                        countryBox.Text = a.editContact.OtherCountry;
 			            break;
 		            default:
 			            break;
@@ -117,7 +117,7 @@ namespace Safehouse
                             a.editContact.HomeCity = townBox.Text;
                             a.editContact.HomeCounty = countyBox.Text;
                             a.editContact.HomePostcode = postcodeBox.Text;
-                            a.editContact.HomeCounty = countryBox.Text;
+                            a.editContact.HomeCountry = countryBox.Text;
                         }
                     }
                     else
@@ -126,7 +126,7 @@ namespace Safehouse
                         a.editContact.HomeCity = townBox.Text;
                         a.editContact.HomeCounty = countyBox.Text;
                         a.editContact.HomePostcode = postcodeBox.Text;
-                        a.editContact.HomeCounty = countryBox.Text;
+                        a.editContact.HomeCountry = countryBox.Text;
                     }
                     break;
                 case 1:
@@ -139,7 +139,7 @@ namespace Safehouse
                             a.editContact.WorkCity = townBox.Text;
                             a.editContact.WorkCounty = countyBox.Text;
                             a.editContact.WorkPostcode = postcodeBox.Text;
-                            a.editContact.WorkCounty = countryBox.Text;
+                            a.editContact.WorkCountry = countryBox.Text;
                         }
                     }
                     else
@@ -148,7 +148,7 @@ namespace Safehouse
                         a.editContact.WorkCity = townBox.Text;
                         a.editContact.WorkCounty = countyBox.Text;
                         a.editContact.WorkPostcode = postcodeBox.Text;
-                        a.editContact.WorkCounty = countryBox.Text;
+                        a.editContact.WorkCountry = countryBox.Text;
                     }
                     break;
                 case 2:
@@ -161,7 +161,7 @@ namespace Safehouse
                             a.editContact.OtherCity = townBox.Text;
                             a.editContact.OtherCounty = countyBox.Text;
                             a.editContact.OtherPostcode = postcodeBox.Text;
-                            a.editContact.OtherCounty = countryBox.Text;
+                            a.editContact.OtherCountry = countryBox.Text;
                         }
                     }
                     else
@@ -170,7 +170,7 @@ namespace Safehouse
                         a.editContact.OtherCity = townBox.Text;
                         a.editContact.OtherCounty = countyBox.Text;
                         a.editContact.OtherPostcode = postcodeBox.Text;
-                        a.editContact.OtherCounty = countryBox.Text;
+                        a.editContact.OtherCountry = countryBox.Text;
                     }
                     break;
             }
@@ -193,21 +193,21 @@ namespace Safehouse
                         a.editContact.HomeCity = "";
                         a.editContact.HomeCounty = "";
                         a.editContact.HomePostcode = "";
-                        a.editContact.HomeCounty = "";
+                        a.editContact.HomeCountry = "";
                         break;
                     case 1:
                         a.editContact.WorkStreet = "";
                         a.editContact.WorkCity = "";
                         a.editContact.WorkCounty = "";
                         a.editContact.WorkPostcode = "";
-                        a.editContact.WorkCounty = "";
+                        a.editContact.WorkCountry = "";
                         break;
                     case 2:
                         a.editContact.OtherStreet = "";
                         a.editContact.OtherCity = "";
                         a.editContact.OtherCounty = "";
                         a.editContact.OtherPostcode = "";
-                        a.editContact.OtherCounty = "";
+                        a.editContact.OtherCountry = "";
                         break;
                 }
             }

@@ -83,6 +83,7 @@ namespace Safehouse
                     { listPicker.SelectedIndex = 0; }
                     else if (a.editContact.Workemail.Length == 0) { listPicker.SelectedIndex = 1; }
                     else if (a.editContact.Otheremail.Length == 0) { listPicker.SelectedIndex = 2; }
+                    emailtype = listPicker.SelectedIndex;
                 }
                 navigationflag = false;
             }

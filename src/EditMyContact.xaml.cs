@@ -641,6 +641,8 @@ namespace Safehouse
 
         private void newotherbtn_Click(object sender, RoutedEventArgs e)
         {
+            // Cleared first, so that picking the entry that was selected counts as a change too.
+            listPicker.SelectedItem = null;
             // Set before Open so that the selection made in the picker is acted on.
             listisopen = true;
             listPicker.Open();

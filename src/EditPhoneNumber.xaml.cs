@@ -131,6 +131,7 @@ namespace Safehouse
                     {
                         listPicker.SelectedIndex = 8;
                     }
+                    phonetype = listPicker.SelectedIndex;
 
                 }
                 this.navigationflag = false;

@@ -385,6 +385,7 @@ namespace Safehouse
         // Open the ListPicker for Text/SMS contact
         private void sendtext_Click(object sender, RoutedEventArgs e)
         {
+            this.listPicker.SelectedItem = null;
             listisopen = true;
             this.listPicker.Open();
         }

@@ -3,7 +3,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows;
+using System.Windows.Navigation;
 using System.Windows.Threading;
+using Microsoft.Phone.Controls;
 
 namespace Microsoft.Phone.Tasks
 {
@@ -84,7 +87,8 @@ namespace Microsoft.Phone.Tasks
     }
 
     /// <summary>
-    /// Completes through the dispatcher with the photo file the host was given, else with Cancel.
+    /// Completes through the dispatcher with the photo file the host was given, else with Cancel;
+    /// then the phone returns to the page, which is navigated to again.
     /// </summary>
     public class PhotoChooserTask
     {
@@ -114,6 +118,7 @@ namespace Microsoft.Phone.Tasks
                 {
                     Completed(this, result);
                 }
+                ((PhoneApplicationFrame)Application.Current.RootVisual).Page.RaiseNavigatedTo(new NavigationEventArgs(null));
             });
         }
     }
