@@ -26,6 +26,8 @@ namespace Safehouse
         
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
         {
+            // Coming back from Backup rebinds the picker; that selection must not overwrite the stored order.
+            pageloadflag = false;
             if (!settings.Contains("UserPassword"))
             {
                 settings.Add("UserPassword", "");
