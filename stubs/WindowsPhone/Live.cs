@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Threading;
 
@@ -64,12 +65,14 @@ namespace Microsoft.Live
     public enum OverwriteOption
     {
         DoNotOverwrite,
-        Overwrite,
-        Rename
+        Overwrite
     }
 
-    // Folders are directories under the SkyDrive root, files are files in them.
-    // Ids are "folder." + folder name and "file." + folder name + "/" + file name.
+    /// <summary>
+    /// Folders are directories under the SkyDrive root, files are files in them; ids are
+    /// "folder." + folder name and "file." + folder name + "/" + file name. Each call does its work at
+    /// once and raises its Completed event later, through the dispatcher.
+    /// </summary>
     public class LiveConnectClient
     {
         private const string FolderPrefix = "folder.";
@@ -77,10 +80,6 @@ namespace Microsoft.Live
 
         public LiveConnectClient(LiveConnectSession session)
         {
-            if (session == null)
-            {
-                throw new ArgumentNullException("session");
-            }
             Session = session;
         }
 
@@ -96,84 +95,60 @@ namespace Microsoft.Live
 
         public void GetAsync(string path)
         {
-            LiveOperationCompletedEventArgs args;
-            try
-            {
-                args = new LiveOperationCompletedEventArgs(null, Get(path));
-            }
-            catch (Exception ex)
-            {
-                args = new LiveOperationCompletedEventArgs(ex, null);
-            }
-            Dispatcher.Enqueue(() =>
-            {
-                EventHandler<LiveOperationCompletedEventArgs> handler = GetCompleted;
-                if (handler != null)
-                {
-                    handler(this, args);
-                }
-            });
+            Complete(() => Get(path), () => GetCompleted);
         }
 
         public void PostAsync(string path, IDictionary<string, object> body)
         {
-            LiveOperationCompletedEventArgs args;
-            try
-            {
-                args = new LiveOperationCompletedEventArgs(null, Post(path, body));
-            }
-            catch (Exception ex)
-            {
-                args = new LiveOperationCompletedEventArgs(ex, null);
-            }
-            Dispatcher.Enqueue(() =>
-            {
-                EventHandler<LiveOperationCompletedEventArgs> handler = PostCompleted;
-                if (handler != null)
-                {
-                    handler(this, args);
-                }
-            });
+            Complete(() => Post(body["name"].ToString()), () => PostCompleted);
         }
 
         public void UploadAsync(string folderId, string fileName, Stream inputStream, OverwriteOption option)
         {
-            LiveOperationCompletedEventArgs args;
-            try
-            {
-                args = new LiveOperationCompletedEventArgs(null, Upload(folderId, fileName, inputStream, option));
-            }
-            catch (Exception ex)
-            {
-                args = new LiveOperationCompletedEventArgs(ex, null);
-            }
-            Dispatcher.Enqueue(() =>
-            {
-                EventHandler<LiveOperationCompletedEventArgs> handler = UploadCompleted;
-                if (handler != null)
-                {
-                    handler(this, args);
-                }
-            });
+            Complete(() => Upload(folderId, fileName, inputStream, option), () => UploadCompleted);
         }
 
         public void DownloadAsync(string path)
         {
-            LiveDownloadCompletedEventArgs args;
+            Stream result = null;
+            Exception error = null;
             try
             {
-                args = new LiveDownloadCompletedEventArgs(null, Download(path));
+                result = new MemoryStream(File.ReadAllBytes(FilePath(path.Substring(0, path.Length - "/content".Length))));
             }
-            catch (Exception ex)
+            catch (Exception e)
             {
-                args = new LiveDownloadCompletedEventArgs(ex, null);
+                error = e;
             }
             Dispatcher.Enqueue(() =>
             {
-                EventHandler<LiveDownloadCompletedEventArgs> handler = DownloadCompleted;
-                if (handler != null)
+                if (DownloadCompleted != null)
                 {
-                    handler(this, args);
+                    DownloadCompleted(this, new LiveDownloadCompletedEventArgs(error, result));
+                }
+            });
+        }
+
+        /// <summary>
+        /// Runs the operation now; the handler is read when the completion runs.
+        /// </summary>
+        private void Complete(Func<IDictionary<string, object>> operation, Func<EventHandler<LiveOperationCompletedEventArgs>> handler)
+        {
+            IDictionary<string, object> result = null;
+            Exception error = null;
+            try
+            {
+                result = operation();
+            }
+            catch (Exception e)
+            {
+                error = e;
+            }
+            Dispatcher.Enqueue(() =>
+            {
+                if (handler() != null)
+                {
+                    handler()(this, new LiveOperationCompletedEventArgs(error, result));
                 }
             });
         }
@@ -181,79 +156,54 @@ namespace Microsoft.Live
         private static string Root()
         {
             string root = Environment.GetEnvironmentVariable("SKYDRIVE_DIR");
-            if (string.IsNullOrEmpty(root))
-            {
-                root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SkyDrive");
-            }
-            return root;
-        }
-
-        private static void CheckName(string name)
-        {
-            if (string.IsNullOrEmpty(name) || name != Path.GetFileName(name) || name == "." || name == ".." || name.Contains("\\"))
-            {
-                throw new Exception("The name '" + name + "' is not valid.");
-            }
+            return string.IsNullOrEmpty(root) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SkyDrive") : root;
         }
 
         private static string FolderPath(string folderId)
         {
-            if (folderId == null || !folderId.StartsWith(FolderPrefix, StringComparison.Ordinal))
-            {
-                throw new Exception("The folder id '" + folderId + "' is not valid.");
-            }
-            string name = folderId.Substring(FolderPrefix.Length);
-            CheckName(name);
-            string folder = Path.Combine(Root(), name);
-            if (!Directory.Exists(folder))
+            string folder = Path.Combine(Root(), folderId.Substring(FolderPrefix.Length));
+            if (!folderId.StartsWith(FolderPrefix, StringComparison.Ordinal) || !Directory.Exists(folder))
             {
                 throw new Exception("The folder '" + folderId + "' does not exist.");
             }
             return folder;
         }
 
+        private static string FilePath(string fileId)
+        {
+            string[] parts = fileId.Substring(FilePrefix.Length).Split('/');
+            string file = Path.Combine(FolderPath(FolderPrefix + parts[0]), parts[1]);
+            if (!File.Exists(file))
+            {
+                throw new Exception("The file '" + fileId + "' does not exist.");
+            }
+            return file;
+        }
+
         private static Dictionary<string, object> Item(string id, string name)
         {
-            Dictionary<string, object> item = new Dictionary<string, object>();
-            item["id"] = id;
-            item["name"] = name;
-            return item;
+            return new Dictionary<string, object> { { "id", id }, { "name", name } };
         }
 
         private static IDictionary<string, object> Get(string path)
         {
-            if (path == null)
-            {
-                throw new Exception("The path is missing.");
-            }
-            int query = path.IndexOf('?');
-            string plain = query < 0 ? path : path.Substring(0, query);
             List<object> data = new List<object>();
-            if (plain == "me/skydrive/files")
+            if (path.StartsWith("me/skydrive/files", StringComparison.Ordinal))
             {
-                string root = Root();
-                if (Directory.Exists(root))
+                if (Directory.Exists(Root()))
                 {
-                    string[] folders = Directory.GetDirectories(root);
-                    Array.Sort(folders, StringComparer.Ordinal);
-                    foreach (string folder in folders)
+                    foreach (string folder in Directory.GetDirectories(Root()).OrderBy(f => f, StringComparer.Ordinal))
                     {
-                        string name = Path.GetFileName(folder);
-                        data.Add(Item(FolderPrefix + name, name));
+                        data.Add(Item(FolderPrefix + Path.GetFileName(folder), Path.GetFileName(folder)));
                     }
                 }
             }
-            else if (plain.EndsWith("/files", StringComparison.Ordinal))
+            else if (path.EndsWith("/files", StringComparison.Ordinal))
             {
-                string folderId = plain.Substring(0, plain.Length - "/files".Length);
-                string folder = FolderPath(folderId);
-                string folderName = Path.GetFileName(folder);
-                string[] files = Directory.GetFiles(folder);
-                Array.Sort(files, StringComparer.Ordinal);
-                foreach (string file in files)
+                string folder = FolderPath(path.Substring(0, path.Length - "/files".Length));
+                foreach (string file in Directory.GetFiles(folder).OrderBy(f => f, StringComparer.Ordinal))
                 {
-                    string name = Path.GetFileName(file);
-                    Dictionary<string, object> item = Item(FilePrefix + folderName + "/" + name, name);
+                    Dictionary<string, object> item = Item(FilePrefix + Path.GetFileName(folder) + "/" + Path.GetFileName(file), Path.GetFileName(file));
                     item["updated_time"] = File.GetLastWriteTimeUtc(file).ToString("yyyy-MM-dd'T'HH:mm:ss'+0000'", CultureInfo.InvariantCulture);
                     data.Add(item);
                 }
@@ -262,88 +212,27 @@ namespace Microsoft.Live
             {
                 throw new Exception("The path '" + path + "' is not supported.");
             }
-            Dictionary<string, object> result = new Dictionary<string, object>();
-            result["data"] = data;
-            return result;
+            return new Dictionary<string, object> { { "data", data } };
         }
 
-        private static IDictionary<string, object> Post(string path, IDictionary<string, object> body)
+        private static IDictionary<string, object> Post(string name)
         {
-            if (path != "me/skydrive")
-            {
-                throw new Exception("The path '" + path + "' is not supported.");
-            }
-            object nameValue;
-            if (body == null || !body.TryGetValue("name", out nameValue) || nameValue == null)
-            {
-                throw new Exception("The folder name is missing.");
-            }
-            string name = nameValue.ToString();
-            CheckName(name);
-            string folder = Path.Combine(Root(), name);
-            if (Directory.Exists(folder) || File.Exists(folder))
-            {
-                throw new Exception("The folder '" + name + "' already exists.");
-            }
-            Directory.CreateDirectory(folder);
+            Directory.CreateDirectory(Path.Combine(Root(), name));
             return Item(FolderPrefix + name, name);
         }
 
         private static IDictionary<string, object> Upload(string folderId, string fileName, Stream inputStream, OverwriteOption option)
         {
-            if (inputStream == null)
+            string file = Path.Combine(FolderPath(folderId), fileName);
+            if (option == OverwriteOption.DoNotOverwrite && File.Exists(file))
             {
-                throw new Exception("The input stream is missing.");
+                throw new Exception("The file '" + fileName + "' already exists.");
             }
-            MemoryStream content = new MemoryStream();
-            inputStream.CopyTo(content);
-            string folder = FolderPath(folderId);
-            CheckName(fileName);
-            string name = fileName;
-            string file = Path.Combine(folder, name);
-            if (File.Exists(file) || Directory.Exists(file))
+            using (FileStream target = File.Create(file))
             {
-                if (option == OverwriteOption.DoNotOverwrite)
-                {
-                    throw new Exception("The file '" + name + "' already exists.");
-                }
-                if (option == OverwriteOption.Rename)
-                {
-                    int number = 1;
-                    do
-                    {
-                        name = Path.GetFileNameWithoutExtension(fileName) + " (" + number + ")" + Path.GetExtension(fileName);
-                        file = Path.Combine(folder, name);
-                        number++;
-                    }
-                    while (File.Exists(file) || Directory.Exists(file));
-                }
+                inputStream.CopyTo(target);
             }
-            File.WriteAllBytes(file, content.ToArray());
-            return Item(FilePrefix + Path.GetFileName(folder) + "/" + name, name);
-        }
-
-        private static Stream Download(string path)
-        {
-            if (path == null || !path.StartsWith(FilePrefix, StringComparison.Ordinal) || !path.EndsWith("/content", StringComparison.Ordinal))
-            {
-                throw new Exception("The path '" + path + "' is not supported.");
-            }
-            string id = path.Substring(FilePrefix.Length, path.Length - FilePrefix.Length - "/content".Length);
-            int slash = id.IndexOf('/');
-            if (slash < 0)
-            {
-                throw new Exception("The file id '" + id + "' is not valid.");
-            }
-            string folderName = id.Substring(0, slash);
-            string name = id.Substring(slash + 1);
-            CheckName(name);
-            string file = Path.Combine(FolderPath(FolderPrefix + folderName), name);
-            if (!File.Exists(file))
-            {
-                throw new Exception("The file '" + FilePrefix + id + "' does not exist.");
-            }
-            return new MemoryStream(File.ReadAllBytes(file));
+            return Item(FilePrefix + Path.GetFileName(Path.GetDirectoryName(file)) + "/" + fileName, fileName);
         }
     }
 }
@@ -377,16 +266,16 @@ namespace Microsoft.Live.Controls
 
         public event EventHandler<LiveConnectSessionChangedEventArgs> SessionChanged;
 
-        // Called by the host when the user taps the button: signs in without any check.
+        /// <summary>
+        /// The host calls it when the user taps the button: signs in without any check.
+        /// </summary>
         internal void Tap()
         {
-            LiveConnectSessionChangedEventArgs args = new LiveConnectSessionChangedEventArgs(LiveConnectSessionStatus.Connected, new LiveConnectSession());
-            System.Windows.Threading.Dispatcher.Enqueue(() =>
+            Dispatcher.Enqueue(() =>
             {
-                EventHandler<LiveConnectSessionChangedEventArgs> handler = SessionChanged;
-                if (handler != null)
+                if (SessionChanged != null)
                 {
-                    handler(this, args);
+                    SessionChanged(this, new LiveConnectSessionChangedEventArgs(LiveConnectSessionStatus.Connected, new LiveConnectSession()));
                 }
             });
         }
