@@ -93,6 +93,7 @@ namespace Safehouse
             childrenBlock.Text = mycontact.Children;
             officelocationBlock.Text = mycontact.OfficeLocation;
             jobtitleBlock.Text = mycontact.Jobtitle;
+            companyBlock.Text = mycontact.Company;
 
             if (mobileBlock.Text.Length > 0)
             {

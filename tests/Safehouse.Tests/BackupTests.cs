@@ -4,23 +4,21 @@ namespace Safehouse.Tests
 {
     public class BackupTests : PhoneTest
     {
-        private void AddContact(string first, string last)
-        {
-            Run("tap 添加", "tap newnamebtn", "type FirstnameBox " + first, "type LastnameBox " + last, "tap save", "tap 保存", "back");
-        }
-
         [Fact]
         public void RestoredBackupIsListedAfterARestart()
         {
             SetPassword("abc");
             AddContact("Ann", "Alpha");
+            Run("back");
             AddContact("Bob", "Beta");
+            Run("back");
             Run("tap 设置", "tap Backupbtn", "tap btnSignIn");
             Assert.Contains("TextBlock dateTextBlock: 这里没有可还原的备份.", Show());
             Run("answer ok", "tap buttonBackup");
             Assert.Contains("Button buttonRestore: 还原\n", Show().Replace("\r", ""));
             Run("back", "back", "item 0 删除");
             AddContact("Cid", "Gamma");
+            Run("back");
             Run("tap 设置", "tap Backupbtn", "tap btnSignIn", "answer ok", "tap buttonRestore");
             Assert.Contains("还原成功!", Show());
             Login("abc");

@@ -15,11 +15,6 @@ namespace Safehouse.Tests
             Run("tap 添加分类", "type CategoryNameBox " + name, "tap AddCategorybtn");
         }
 
-        private void AddContact(string first, string last)
-        {
-            Run("tap 添加", "tap newnamebtn", "type FirstnameBox " + first, "type LastnameBox " + last, "tap save", "tap 保存", "back");
-        }
-
         private static string[] Categories()
         {
             return App.ViewModel2.AllContactCategories.Select(c => c.Name).ToArray();
@@ -57,6 +52,7 @@ namespace Safehouse.Tests
             Assert.Contains("无法删除默认分类", Output.ToString());
             AddCategory("工作");
             AddContact("Ann", "Alpha");
+            Run("back");
             Run("answer cancel", "tap 删除分类");
             Assert.Contains("[1]* 工作", Show());
             Run("answer ok", "tap 删除分类");
@@ -74,6 +70,7 @@ namespace Safehouse.Tests
             AddCategory("工作");
             Run("pivot 0");
             AddContact("Ann", "Alpha");
+            Run("back");
             Run("item 0 更改分类");
             string screen = Show();
             Assert.Contains("TextBlock ContactNameBlock: Alpha, Ann", screen);

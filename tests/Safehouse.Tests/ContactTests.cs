@@ -13,16 +13,6 @@ namespace Safehouse.Tests
             SetPassword("abc");
         }
 
-        /// <summary>
-        /// From the contacts page: a new contact with that name and the given field edits, saved; ends on MyContact.
-        /// </summary>
-        private void AddContact(string first, string last, params string[] edits)
-        {
-            Run("tap 添加", "tap newnamebtn", "type FirstnameBox " + first, "type LastnameBox " + last, "tap save");
-            Run(edits);
-            Run("tap 保存");
-        }
-
         private static SafehouseContact Stored(string first)
         {
             return App.ViewModel.AllSafehouseContacts.Single(c => c.FirstName == first);
@@ -156,6 +146,21 @@ namespace Safehouse.Tests
             Assert.Contains("[0] Ash, Al\n  [1] Bee, Al\n  [2] Cat, Al\n  [3] Dog, Al\n  [4] Eel, Al\nappbar:", screen.Replace("\r", ""));
             Assert.Contains("(buy full version)", screen);
             Assert.Contains("MarketplaceDetailTask", Run("tap buy full version"));
+        }
+
+        [Fact]
+        public void FieldsDeletedInTheirEditorsAreClearedAndANamelessContactIsUnknown()
+        {
+            Run("tap 添加", "tap newnamebtn", "type CompanyBox Acme", "tap save",
+                "tap newphonebtn", "type phonenumberBox 123", "tap save", "tap mobilebtn", "answer ok", "tap delete",
+                "tap newotherbtn", "pick listPicker 2", "date datepicker 2000-01-02", "tap 保存",
+                "tap birthdaybtn", "answer ok", "tap 删除", "tap 保存");
+            string screen = Show();
+            Assert.Contains("TextBlock companyBlock: Acme", screen);
+            Assert.DoesNotContain("mobileBlock", screen);
+            Assert.DoesNotContain("birthdayBlock", screen);
+            Run("back");
+            Assert.Contains("[0] <Unknown>", Show());
         }
     }
 }

@@ -22,11 +22,6 @@ namespace Safehouse.Tests
             Login("abc");
         }
 
-        private void AddContact(string first, string last, string nickname)
-        {
-            Run("tap 添加", "tap newnamebtn", "type FirstnameBox " + first, "type LastnameBox " + last, "type NicknameBox " + nickname, "tap save", "tap 保存", "back");
-        }
-
         [Fact]
         public void TrialDisablesTheNameOrderAndOffersToBuy()
         {
@@ -47,8 +42,10 @@ namespace Safehouse.Tests
         public void FullVersionListsAndSearchesInTheChosenNameOrder()
         {
             FullVersion();
-            AddContact("Zoe", "Adams", "Bee");
-            AddContact("Amy", "Young", "Cat");
+            AddContact("Zoe", "Adams", "tap namebtn", "type NicknameBox Bee", "tap save");
+            Run("back");
+            AddContact("Amy", "Young", "tap namebtn", "type NicknameBox Cat", "tap save");
+            Run("back");
             Run("tap 设置");
             Assert.DoesNotContain("buyfullversion_btn", Show());
             Run("pick listPicker 1", "tap save");

@@ -52,6 +52,16 @@ namespace Safehouse.Tests
             Run("type UserPasswordBox1 " + password, "type UserPasswordBox2 " + password, "tap changepassbtn", "tap save");
         }
 
+        /// <summary>
+        /// From the contacts page: a new contact with that name and the given field edits, saved; ends on MyContact.
+        /// </summary>
+        protected void AddContact(string first, string last, params string[] edits)
+        {
+            Run("tap 添加", "tap newnamebtn", "type FirstnameBox " + first, "type LastnameBox " + last, "tap save");
+            Run(edits);
+            Run("tap 保存");
+        }
+
         protected void Login(string password)
         {
             Run("restart", "type UserPasswordBox " + password, "tap OKbtn");
