@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows;
 using System.Windows.Navigation;
 using System.Windows.Threading;
@@ -25,8 +24,6 @@ namespace Microsoft.Phone.Tasks
     public class PhotoResult : TaskEventArgs
     {
         public Stream ChosenPhoto { get; internal set; }
-
-        public string OriginalFileName { get; internal set; }
     }
 
     public abstract class Launcher
@@ -48,8 +45,6 @@ namespace Microsoft.Phone.Tasks
     public sealed class SmsComposeTask : Launcher
     {
         public string To { get; set; }
-
-        public string Body { get; set; }
     }
 
     public sealed class EmailComposeTask : Launcher
@@ -57,8 +52,6 @@ namespace Microsoft.Phone.Tasks
         public string To { get; set; }
 
         public string Subject { get; set; }
-
-        public string Body { get; set; }
     }
 
     public sealed class BingMapsTask : Launcher
@@ -112,7 +105,6 @@ namespace Microsoft.Phone.Tasks
                 if (path != null)
                 {
                     result.ChosenPhoto = new MemoryStream(File.ReadAllBytes(path));
-                    result.OriginalFileName = path;
                 }
                 if (Completed != null)
                 {
