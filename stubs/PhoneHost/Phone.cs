@@ -98,7 +98,7 @@ namespace PhoneHost
                     Console.Write(Show());
                     break;
                 case "type":
-                    Type(name, rest);
+                    TypeText(name, rest);
                     break;
                 case "tap":
                     Tap(line.Trim().Substring(4));
@@ -189,7 +189,7 @@ namespace PhoneHost
             return found;
         }
 
-        private void Type(string name, string text)
+        private void TypeText(string name, string text)
         {
             object element = Find(name);
             if (element is PasswordBox)
