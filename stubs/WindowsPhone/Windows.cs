@@ -110,7 +110,7 @@ namespace System.Windows
         }
     }
 
-    public class ResourceDictionary : IEnumerable
+    public class ResourceDictionary
     {
         private readonly Dictionary<object, object> entries = new Dictionary<object, object>();
 
@@ -122,21 +122,6 @@ namespace System.Windows
                 return entries.TryGetValue(key, out value) ? value : null;
             }
             set { entries[key] = value; }
-        }
-
-        public void Add(object key, object value)
-        {
-            entries.Add(key, value);
-        }
-
-        public bool Contains(object key)
-        {
-            return entries.ContainsKey(key);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return entries.GetEnumerator();
         }
     }
 
