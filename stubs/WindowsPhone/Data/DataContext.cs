@@ -14,33 +14,16 @@ using System.Xml.Linq;
 
 namespace System.Data.Linq
 {
-    public sealed class Binary : IEquatable<Binary>
+    public sealed class Binary
     {
         private readonly byte[] bytes;
 
         public Binary(byte[] value)
         {
-            bytes = value == null ? new byte[0] : (byte[])value.Clone();
+            bytes = (byte[])value.Clone();
         }
-
-        public int Length => bytes.Length;
 
         public byte[] ToArray() => (byte[])bytes.Clone();
-
-        public bool Equals(Binary other) => other != null && bytes.AsSpan().SequenceEqual(other.bytes);
-
-        public override bool Equals(object obj) => Equals(obj as Binary);
-
-        public override int GetHashCode()
-        {
-            HashCode hash = new HashCode();
-            hash.AddBytes(bytes);
-            return hash.ToHashCode();
-        }
-
-        public static bool operator ==(Binary left, Binary right) => ReferenceEquals(left, right) || (!ReferenceEquals(left, null) && left.Equals(right));
-
-        public static bool operator !=(Binary left, Binary right) => !(left == right);
     }
 
     public class DataContext : IDisposable

@@ -75,11 +75,7 @@ namespace System.IO.IsolatedStorage
 
         private static string ToText(object value)
         {
-            if (value is string || value is bool || value is int)
-            {
-                return Convert.ToString(value, CultureInfo.InvariantCulture);
-            }
-            throw new NotSupportedException("Settings of type " + value.GetType().Name + " cannot be saved.");
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         private static object FromText(string type, string text)
@@ -90,8 +86,6 @@ namespace System.IO.IsolatedStorage
                     return text;
                 case "Boolean":
                     return bool.Parse(text);
-                case "Int32":
-                    return int.Parse(text, CultureInfo.InvariantCulture);
                 default:
                     return null;
             }
