@@ -250,6 +250,7 @@ namespace Safehouse
             {
                 infoTextBlock.Text = "正在还原备份...";
                 client.DownloadAsync(fileID + "/content");
+                client.DownloadCompleted -= client_DownloadCompleted;
                 client.DownloadCompleted += new EventHandler<LiveDownloadCompletedEventArgs>(client_DownloadCompleted);
             }
         }

@@ -105,6 +105,10 @@ namespace PhoneHost
                     break;
                 case "pick":
                     Selector selector = (Selector)Find(name);
+                    if (!selector.IsEnabled)
+                    {
+                        break;
+                    }
                     selector.SelectedIndex = int.Parse(rest);
                     if (selector is ListPicker)
                     {
@@ -112,7 +116,11 @@ namespace PhoneHost
                     }
                     break;
                 case "date":
-                    ((DatePicker)Find(name)).Value = DateTime.ParseExact(rest, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                    DatePicker datePicker = (DatePicker)Find(name);
+                    if (datePicker.IsEnabled)
+                    {
+                        datePicker.Value = DateTime.ParseExact(rest, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                    }
                     break;
                 case "pivot":
                     Visible(Page).OfType<Pivot>().First().SelectedIndex = int.Parse(name);
@@ -333,7 +341,9 @@ namespace PhoneHost
                 state += ((Control)shown).IsEnabled ? "" : " (disabled)";
                 IEnumerable<string> items = selector.View.Select((item, i) => "\n  [" + i + "]" + (i == selector.SelectedIndex ? "* " : " ")
                     + (shown is Pivot ? Convert.ToString(((PivotItem)item).Header) : TextOf(selector.Containers[i])));
-                return shown.GetType().Name + " " + element.Name + state + ":" + string.Concat(items);
+                ContextMenu menu = selector.Containers.Take(shown is ListBox ? 1 : 0).SelectMany(Visible).Select(ContextMenuService.GetContextMenu).FirstOrDefault(m => m != null);
+                string entries = menu == null ? "" : "\n  menu: " + string.Join(" / ", menu.Items.OfType<MenuItem>().Select(m => Convert.ToString(m.Header)));
+                return shown.GetType().Name + " " + element.Name + state + ":" + string.Concat(items) + entries;
             }
             if (element == null || element.Name == null)
             {

@@ -19,11 +19,11 @@ namespace Safehouse.Tests
             Run("back", "back", "item 0 删除");
             AddContact("Cid", "Gamma");
             Run("back");
-            Run("tap 设置", "tap Backupbtn", "tap btnSignIn", "answer ok", "tap buttonRestore");
+            Run("tap 设置", "tap Backupbtn", "tap btnSignIn", "answer ok", "tap buttonRestore", "answer ok", "tap buttonRestore");
             Assert.Contains("还原成功!", Show());
             Login("abc");
             string screen = Show();
-            Assert.Contains("[0] Alpha, Ann\n  [1] Beta, Bob\nappbar", screen.Replace("\r", ""));
+            Assert.Contains("[0] Alpha, Ann\n  [1] Beta, Bob\n  menu:", screen.Replace("\r", ""));
             Assert.DoesNotContain("Gamma", screen);
         }
     }

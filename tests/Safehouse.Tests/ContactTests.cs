@@ -143,7 +143,7 @@ namespace Safehouse.Tests
                 Run("back");
             }
             string screen = Show();
-            Assert.Contains("[0] Ash, Al\n  [1] Bee, Al\n  [2] Cat, Al\n  [3] Dog, Al\n  [4] Eel, Al\nappbar:", screen.Replace("\r", ""));
+            Assert.Contains("[0] Ash, Al\n  [1] Bee, Al\n  [2] Cat, Al\n  [3] Dog, Al\n  [4] Eel, Al\n  menu: 编辑 / 删除 / 更改分类\n", screen.Replace("\r", ""));
             Assert.Contains("(buy full version)", screen);
             Assert.Contains("MarketplaceDetailTask", Run("tap buy full version"));
         }

@@ -25,9 +25,9 @@ namespace Safehouse.Tests
         [Fact]
         public void TrialDisablesTheNameOrderAndOffersToBuy()
         {
-            Run("tap 设置");
+            Run("tap 设置", "pick listPicker 1");
             string screen = Show();
-            Assert.Contains("ListPicker listPicker (disabled):", screen);
+            Assert.Contains("ListPicker listPicker (disabled):\n  [0]* ", screen.Replace("\r", ""));
             Assert.Contains("Button buyfullversion_btn: buy full version", screen);
             Assert.Contains("TextBlock infoblock: The name order can be changed in the full version.", screen);
             Assert.DoesNotContain("MarketplaceDetailTask", Run("answer cancel", "tap buyfullversion_btn"));
@@ -42,19 +42,31 @@ namespace Safehouse.Tests
         public void FullVersionListsAndSearchesInTheChosenNameOrder()
         {
             FullVersion();
-            AddContact("Zoe", "Adams", "tap namebtn", "type NicknameBox Bee", "tap save");
-            Run("back");
             AddContact("Amy", "Young", "tap namebtn", "type NicknameBox Cat", "tap save");
             Run("back");
+            AddContact("Zoe", "Adams", "tap namebtn", "type NicknameBox Bee", "tap save");
+            Run("back");
+            AddContact("Max", "Mills", "tap namebtn", "type NicknameBox Ace", "tap save");
+            Run("back");
+            Assert.DoesNotContain("buy full version", Show());
             Run("tap 设置");
-            Assert.DoesNotContain("buyfullversion_btn", Show());
-            Run("pick listPicker 1", "tap save");
             string screen = Show();
-            Assert.Contains("[0] Amy, Young, Cat\n  [1] Zoe, Adams, Bee", screen.Replace("\r", ""));
-            Assert.DoesNotContain("buy full version", screen);
-            Run("tap 设置", "pick listPicker 3", "tap save");
-            Assert.Contains("[0] Bee, Zoe, Adams\n  [1] Cat, Amy, Young", Show().Replace("\r", ""));
-            Run("tap 搜索", "type SearchBox young");
+            Assert.Contains("ListPicker listPicker:", screen);
+            Assert.DoesNotContain("buyfullversion_btn", screen);
+            string[] lists =
+            {
+                "[0] Adams, Zoe, Bee\n  [1] Mills, Max, Ace\n  [2] Young, Amy, Cat\n",
+                "[0] Amy, Young, Cat\n  [1] Max, Mills, Ace\n  [2] Zoe, Adams, Bee\n",
+                "[0] Ace, Mills, Max\n  [1] Bee, Adams, Zoe\n  [2] Cat, Young, Amy\n",
+                "[0] Ace, Max, Mills\n  [1] Bee, Zoe, Adams\n  [2] Cat, Amy, Young\n"
+            };
+            foreach (int order in new[] { 1, 2, 3, 0 })
+            {
+                Run("pick listPicker " + order, "tap save");
+                Assert.Contains(lists[order], Show().Replace("\r", ""));
+                Run("tap 设置");
+            }
+            Run("pick listPicker 3", "tap save", "tap 搜索", "type SearchBox young");
             Assert.Contains("[0] Cat, Amy, Young", Show());
         }
 
