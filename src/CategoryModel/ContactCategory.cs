@@ -1,9 +1,6 @@
 using System.ComponentModel;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
-using Safehouse.ContactModel;
-using Microsoft.Phone.Data.Linq;
-using Microsoft.Phone.Data.Linq.Mapping;
 
 namespace Safehouse.CategoryModel
 {

@@ -1,7 +1,6 @@
 // Stand-in for the phone's shell: starts the app as the phone does, takes the user's commands and prints the screen.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.IO.IsolatedStorage;
@@ -15,6 +14,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using System.Xml.Linq;
 using Coding4Fun.Phone.Controls;
+using Microsoft.Live;
 using Microsoft.Live.Controls;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
@@ -47,8 +47,7 @@ namespace PhoneHost
                 {
                     store.DeleteFile(file);
                 }
-                string skyDrive = Environment.GetEnvironmentVariable("SKYDRIVE_DIR");
-                skyDrive = string.IsNullOrEmpty(skyDrive) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SkyDrive") : skyDrive;
+                string skyDrive = LiveConnectClient.Root();
                 if (Directory.Exists(skyDrive))
                 {
                     Directory.Delete(skyDrive, true);

@@ -153,7 +153,7 @@ namespace Microsoft.Live
             });
         }
 
-        private static string Root()
+        internal static string Root()
         {
             string root = Environment.GetEnvironmentVariable("SKYDRIVE_DIR");
             return string.IsNullOrEmpty(root) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SkyDrive") : root;
