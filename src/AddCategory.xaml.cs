@@ -49,7 +49,7 @@ namespace Safehouse
 
         private void popupokbtn_Click(object sender, RoutedEventArgs e)
         {
-            if (passwordbox.Password == (string)settings["UserPassword"])
+            if (App.PasswordMatches(passwordbox.Password))
             {
                 settings["UserLoggedIn"] = true;
                 loginpopup.IsOpen = false;

@@ -1,5 +1,6 @@
 using System;
 using System.IO.IsolatedStorage;
+using System.Security.Cryptography;
 using System.Windows;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Marketplace;
@@ -13,6 +14,8 @@ namespace Safehouse
     {
         private const string ContactConnectionString = "Data Source=isostore:/Contact.sdf";
         private const string CategoryConnectionString = "Data Source=isostore:/Category.sdf";
+        private const string PasswordHashPrefix = "PBKDF2$";
+        private const int PasswordHashIterations = 10000;
 
         public static SafehouseViewModel ViewModel { get; private set; }
         public static ContactCategoryViewModel ViewModel2 { get; private set; }
@@ -74,6 +77,40 @@ namespace Safehouse
         private void CheckLicense()
         {
             IsTrial = new LicenseInformation().IsTrial();
+        }
+
+        // The password is kept as a salted PBKDF2 hash, never as the text typed.
+        public static string HashPassword(string password)
+        {
+            byte[] salt = new byte[16];
+            new RNGCryptoServiceProvider().GetBytes(salt);
+            return PasswordHashPrefix + Convert.ToBase64String(salt) + "$" + DerivePasswordKey(password, salt);
+        }
+
+        // A password that an earlier version stored as text is still accepted, and then stored hashed.
+        public static bool PasswordMatches(string password)
+        {
+            IsolatedStorageSettings settings = IsolatedStorageSettings.ApplicationSettings;
+            string stored = (string)settings["UserPassword"];
+            if (!stored.StartsWith(PasswordHashPrefix, StringComparison.Ordinal))
+            {
+                if (password != stored)
+                {
+                    return false;
+                }
+                settings["UserPassword"] = HashPassword(password);
+                return true;
+            }
+            string[] parts = stored.Split('$');
+            return DerivePasswordKey(password, Convert.FromBase64String(parts[1])) == parts[2];
+        }
+
+        private static string DerivePasswordKey(string password, byte[] salt)
+        {
+            using (Rfc2898DeriveBytes pbkdf2 = new Rfc2898DeriveBytes(password, salt, PasswordHashIterations))
+            {
+                return Convert.ToBase64String(pbkdf2.GetBytes(20));
+            }
         }
 
         private static void LogOut()

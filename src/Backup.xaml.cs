@@ -206,6 +206,7 @@ namespace Safehouse
             }
             else
             {
+                readStream.Dispose();
                 infoTextBlock.Text = "Error uploading file: " + args.Error.ToString();
             }
 
@@ -224,6 +225,7 @@ namespace Safehouse
             }
             else
             {
+                readStream.Dispose();
                 infoTextBlock.Text = "Error uploading file: " + args.Error.ToString();
             }
 
@@ -249,6 +251,7 @@ namespace Safehouse
             else
             {
                 infoTextBlock.Text = "正在还原备份...";
+                flag1 = true;
                 client.DownloadAsync(fileID + "/content");
                 client.DownloadCompleted -= client_DownloadCompleted;
                 client.DownloadCompleted += new EventHandler<LiveDownloadCompletedEventArgs>(client_DownloadCompleted);
@@ -319,11 +322,19 @@ namespace Safehouse
                     MessageBox.Show("Restore failed.", "Error", MessageBoxButton.OK);
                 }
             }
-
+            if (stream != null)
+            {
+                stream.Dispose();
+            }
         }
 
         private void getFiles_GetCompleted(object sender, LiveOperationCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message);
+                return;
+            }
             List<object> data;
             var result = e.Result;
             var now = DateTime.UtcNow;
@@ -371,7 +382,7 @@ namespace Safehouse
 
         private void popupokbtn_Click(object sender, RoutedEventArgs e)
         {
-            if (passwordbox.Password == (string)settings["UserPassword"])
+            if (App.PasswordMatches(passwordbox.Password))
             {
                 settings["UserLoggedIn"] = true;
                 loginpopup.IsOpen = false;

@@ -83,7 +83,7 @@ namespace Safehouse
 
         private void popupokbtn_Click(object sender, RoutedEventArgs e)
         {
-            if (passwordbox.Password == (string)settings["UserPassword"])
+            if (App.PasswordMatches(passwordbox.Password))
             {
                 settings["UserLoggedIn"] = true;
                 loginpopup.IsOpen = false;

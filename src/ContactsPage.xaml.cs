@@ -43,7 +43,7 @@ namespace Safehouse
         // Password check
         private void popupokbtn_Click(object sender, RoutedEventArgs e)
         {
-            if (passwordbox.Password == (string)settings["UserPassword"])
+            if (App.PasswordMatches(passwordbox.Password))
             {
                 settings["UserLoggedIn"] = true;
                 loginpopup.IsOpen = false;
@@ -195,6 +195,8 @@ namespace Safehouse
                     App.ViewModel.SaveChangesToDB();
 
                     App.ViewModel2.DeleteContactCategory(wantedcategory);
+                    int removedIndex = ContactsPivot.SelectedIndex;
+                    Array.Copy(listBox, removedIndex + 1, listBox, removedIndex, listBox.Length - removedIndex - 1);
                     ContactsPivot.Items.Remove(PivotItemWheTheUserOnClicktheDeleteCategoryButton);
                     ContactsPivot.SelectedIndex = 0;
 
@@ -218,7 +220,7 @@ namespace Safehouse
         {
             PivotItem PivotItemWheTheUserOnClicktheRenameCategoryButton = ContactsPivot.SelectedItem as PivotItem;
             String PivotItemName = PivotItemWheTheUserOnClicktheRenameCategoryButton.Header as String;
-            string parameter = String.Format("/RenameCategory.xaml?ID={0}", PivotItemName);
+            string parameter = String.Format("/RenameCategory.xaml?ID={0}", Uri.EscapeDataString(PivotItemName));
             NavigationService.Navigate(new Uri(parameter, UriKind.Relative));
         }
 

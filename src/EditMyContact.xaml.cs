@@ -483,8 +483,8 @@ namespace Safehouse
                 jobtitlebtn.Visibility = Visibility.Collapsed;
             }
             // The "add other" button hides only when every optional field already has a value.
-            // Address parts use > 0 here, not the > 2 used for their buttons.
-            if (homeaddressBlock1.Text.Length + homeaddressBlock2.Text.Length > 0 && workaddressBlock1.Text.Length + workaddressBlock2.Text.Length > 0 && otheraddressBlock1.Text.Length + otheraddressBlock2.Text.Length > 0 && websiteBlock.Text.Length > 0 && birthdayBlock.Text.Length > 0 && notesBlock.Text.Length > 0 && significantotherBlock.Text.Length > 0 && anniversaryBlock.Text.Length > 0  && childrenBlock.Text.Length > 0 && pagerBlock.Text.Length > 0 && officelocationBlock.Text.Length > 0 && jobtitleBlock.Text.Length > 0)
+            // Address parts use the > 2 used for their buttons.
+            if (homeaddressBlock1.Text.Length + homeaddressBlock2.Text.Length > 2 && workaddressBlock1.Text.Length + workaddressBlock2.Text.Length > 2 && otheraddressBlock1.Text.Length + otheraddressBlock2.Text.Length > 2 && websiteBlock.Text.Length > 0 && birthdayBlock.Text.Length > 0 && notesBlock.Text.Length > 0 && significantotherBlock.Text.Length > 0 && anniversaryBlock.Text.Length > 0  && childrenBlock.Text.Length > 0 && officelocationBlock.Text.Length > 0 && jobtitleBlock.Text.Length > 0)
             {
                 newotherbtn.Visibility = Visibility.Collapsed;
             }
@@ -699,9 +699,9 @@ namespace Safehouse
 
         private void popupokbtn_Click(object sender, RoutedEventArgs e)
         {
-            // The entry is compared with the stored password as an exact, case-sensitive string.
+            // The entry is checked, case-sensitively, against the stored password hash.
             // On a mismatch the popup simply stays open.
-            if (passwordbox.Password == (string)settings["UserPassword"])
+            if (App.PasswordMatches(passwordbox.Password))
             {
                 // Marks the session as logged in app-wide, so other pages reading this setting
                 // skip their prompt.

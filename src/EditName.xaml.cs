@@ -90,6 +90,13 @@ namespace Safehouse
                 a.editContact.Nickname = "";
                 a.editContact.Title = "";
                 a.editContact.Suffix = "";
+                a.editContact.FirstnameKey = "#";
+                a.editContact.LastnameKey = "#";
+                a.editContact.NicknameKey = "#";
+                a.editContact.FLNname = "<Unknown>";
+                a.editContact.LFNname = "<Unknown>";
+                a.editContact.NFLname = "<Unknown>";
+                a.editContact.NLFname = "<Unknown>";
             }
             NavigationService.GoBack();
         }
@@ -97,7 +104,7 @@ namespace Safehouse
         //Password control
         private void popupokbtn_Click(object sender, RoutedEventArgs e)
         {
-            if (passwordbox.Password == (String)settings["UserPassword"])
+            if (App.PasswordMatches(passwordbox.Password))
             {
                 settings["UserLoggedIn"] = true;
                 loginpopup.IsOpen = false;

@@ -63,7 +63,7 @@ namespace Safehouse
             switch (Convert.ToInt16(NavigationContext.QueryString["type"]))
             {
                 case 0:
-                    if (otherTextBox.Text.IndexOf("http://") == 0 || otherTextBox.Text.IndexOf("https://") == 0) { a.editContact.Website = otherTextBox.Text; }
+                    if (otherTextBox.Text.Length == 0 || otherTextBox.Text.IndexOf("http://") == 0 || otherTextBox.Text.IndexOf("https://") == 0) { a.editContact.Website = otherTextBox.Text; }
                     else { a.editContact.Website = "http://" + otherTextBox.Text; }
                     break;
                 case 1:
@@ -121,7 +121,7 @@ namespace Safehouse
         //Password control
         private void popupokbtn_Click(object sender, RoutedEventArgs e)
         {
-            if (passwordbox.Password == (String)settings["UserPassword"])
+            if (App.PasswordMatches(passwordbox.Password))
             {
                 settings["UserLoggedIn"] = true;
                 loginpopup.IsOpen = false;

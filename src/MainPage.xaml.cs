@@ -58,7 +58,7 @@ namespace Safehouse
 
         private void OKbtn_Click(object sender, RoutedEventArgs e)
         {
-            if (UserPasswordBox.Password == (string) settings["UserPassword"])
+            if (App.PasswordMatches(UserPasswordBox.Password))
             {
                 settings["UserLoggedIn"] = true;
                 NavigationService.Navigate(new Uri("/ContactsPage.xaml?categoryid=0", UriKind.RelativeOrAbsolute));

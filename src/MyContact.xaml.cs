@@ -50,7 +50,7 @@ namespace Safehouse
 
             contactname = mycontact.Title + " " + mycontact.FirstName + " " + mycontact.MiddleName + " " + mycontact.LastName + " " + mycontact.Suffix;
             contactname = contactname.Trim();
-            contactname = contactname.Replace("  "," ");
+            while (contactname.Contains("  ")) { contactname = contactname.Replace("  "," "); }
 
             ContactNameBlock.Text = contactname.ToUpper().Trim();
 
@@ -85,10 +85,10 @@ namespace Safehouse
             otheraddressBlock2.Text = otheraddressBlock2.Text.Trim();
             websiteBlock.Text = mycontact.Website;
             birthdayBlock.Text = string.Format("{0}", mycontact.Birthday.ToString("d"));
-            if (birthdayBlock.Text == "1/1/1801" || birthdayBlock.Text == "1/1/0001") { birthdayBlock.Text = ""; }
+            if (mycontact.Birthday.Date == new DateTime(1801, 1, 1) || mycontact.Birthday.Date == DateTime.MinValue) { birthdayBlock.Text = ""; }
             notesBlock.Text = mycontact.Notes;
             anniversaryBlock.Text = string.Format("{0}", mycontact.Anniversary.ToString("d"));
-            if (anniversaryBlock.Text == "1/1/1801" || anniversaryBlock.Text == "1/1/0001") { anniversaryBlock.Text = ""; }
+            if (mycontact.Anniversary.Date == new DateTime(1801, 1, 1) || mycontact.Anniversary.Date == DateTime.MinValue) { anniversaryBlock.Text = ""; }
             significantotherBlock.Text = mycontact.SignificanOther;
             childrenBlock.Text = mycontact.Children;
             officelocationBlock.Text = mycontact.OfficeLocation;
@@ -437,9 +437,12 @@ namespace Safehouse
         private void visitwebsite_Click(object sender, RoutedEventArgs e)
         {
             WebBrowserTask web = new WebBrowserTask();
-
-            web.Uri = new Uri(mycontact.Website, UriKind.Absolute);
-            web.Show();
+            Uri website;
+            if (Uri.TryCreate(mycontact.Website, UriKind.Absolute, out website))
+            {
+                web.Uri = website;
+                web.Show();
+            }
         }
         // Edit current contact
         private void ApplicationBarIconButton_Click(object sender, EventArgs e)
@@ -489,7 +492,7 @@ namespace Safehouse
         // Check password to open system
         private void popupokbtn_Click(object sender, RoutedEventArgs e)
         {
-            if (passwordbox.Password == (string)settings["UserPassword"])
+            if (App.PasswordMatches(passwordbox.Password))
             {
                 settings["UserLoggedIn"] = true;
                 loginpopup.IsOpen = false;

@@ -98,7 +98,7 @@ namespace Safehouse
 
         private void popupokbtn_Click(object sender, RoutedEventArgs e)
         {
-            if (this.passwordbox.Password == (string)settings["UserPassword"])
+            if (App.PasswordMatches(this.passwordbox.Password))
             {
                 settings["UserLoggedIn"] = true;
                 this.loginpopup.IsOpen = false;

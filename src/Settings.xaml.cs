@@ -152,7 +152,7 @@ namespace Safehouse
             {
                 if (UserPasswordBox2.Password == UserPasswordBox1.Password)
                 {
-                    settings["UserPassword"] = this.UserPasswordBox2.Password;
+                    settings["UserPassword"] = App.HashPassword(this.UserPasswordBox2.Password);
                 }
                 settings.Save();
             }
@@ -160,7 +160,7 @@ namespace Safehouse
 
         private void popupokbtn_Click(object sender, RoutedEventArgs e)
         {
-            if (this.passwordbox.Password == (string)settings["UserPassword"])
+            if (App.PasswordMatches(this.passwordbox.Password))
             {
                 settings["UserLoggedIn"] = true;
                 this.loginpopup.IsOpen = false;

@@ -61,7 +61,7 @@ namespace Safehouse.ContactModel
         /// <summary>
         /// A contact may have no picture, and the column then holds null.
         /// </summary>
-        [Column(CanBeNull = true)]
+        [Column(DbType = "image", CanBeNull = true)]
         public byte[] UserImage
         {
             get

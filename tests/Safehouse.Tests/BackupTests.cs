@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace Safehouse.Tests
@@ -25,6 +26,21 @@ namespace Safehouse.Tests
             string screen = Show();
             Assert.Contains("[0] Alpha, Ann\n  [1] Beta, Bob\n  menu:", screen.Replace("\r", ""));
             Assert.DoesNotContain("Gamma", screen);
+        }
+
+        [Fact]
+        public void ARestoreAfterAFailedOneRestoresContactsAndCategories()
+        {
+            SetPassword("abc");
+            AddContact("Ann", "Alpha");
+            Run("back", "tap 设置", "tap Backupbtn", "tap btnSignIn", "answer ok", "tap buttonBackup");
+            File.Delete(Path.Combine(DataHome, "SkyDrive", "Safehouse Backup", "CategoryBackup.sdf"));
+            Assert.Contains("Restore failed.", Run("answer ok", "tap buttonRestore"));
+            Run("answer ok", "tap buttonBackup", "answer ok", "tap buttonRestore");
+            Login("abc");
+            string screen = Show().Replace("\r", "");
+            Assert.Contains("[0]* 联系人\n", screen);
+            Assert.Contains("[0] Alpha, Ann", screen);
         }
     }
 }

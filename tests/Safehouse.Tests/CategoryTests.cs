@@ -53,14 +53,19 @@ namespace Safehouse.Tests
             AddCategory("工作");
             AddContact("Ann", "Alpha");
             Run("back");
+            AddCategory("家庭");
+            AddContact("Bob", "Beta");
+            Run("back", "pivot 1");
             Run("answer cancel", "tap 删除分类");
             Assert.Contains("[1]* 工作", Show());
             Run("answer ok", "tap 删除分类");
             string screen = Show();
             Assert.DoesNotContain("工作", screen);
             Assert.Contains("[0] Alpha, Ann", screen);
+            Run("pivot 1", "item 0 删除");
+            Assert.DoesNotContain("Beta", Show());
             Run("restart");
-            Assert.Equal(new[] { "联系人" }, Categories());
+            Assert.Equal(new[] { "联系人", "家庭" }, Categories());
             Assert.Equal(1, App.ViewModel.AllSafehouseContacts.Single().CategoryId);
         }
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Safehouse.ContactModel;
@@ -78,6 +79,11 @@ namespace Safehouse.Tests
             Assert.Contains("BingMapsTask SearchTerm=1 Main St Springfield", output);
             Assert.Contains("WebBrowserTask Uri=https://jd.example/", output);
             Assert.Contains("SmsComposeTask To=555-1234", Run("tap textbtn", "pick listPicker 0"));
+            Run("tap 编辑", "tap websitebtn", "type otherTextBox my site", "tap save", "tap 保存");
+            Assert.DoesNotContain("WebBrowserTask", Run("tap websitebtn"));
+            CultureInfo.CurrentCulture = new CultureInfo("zh-CN");
+            Run("back", "item 0");
+            Assert.DoesNotContain("birthdayBlock", Show());
         }
 
         [Fact]
@@ -88,8 +94,10 @@ namespace Safehouse.Tests
             Assert.Contains("TextBlock mobileBlock: 111", Show());
             Run("tap mobilebtn", "type phonenumberBox 333", "answer ok", "tap save", "tap 保存");
             Assert.Contains("替换号码", Output.ToString());
+            Run("tap 编辑", "tap namebtn", "answer ok", "tap delete", "tap 保存", "back");
+            Assert.Contains("[0] <Unknown>", Show());
             Run("restart");
-            Assert.Equal("333", Stored("John").Mobile);
+            Assert.Equal("333", App.ViewModel.AllSafehouseContacts.Single().Mobile);
         }
 
         [Fact]

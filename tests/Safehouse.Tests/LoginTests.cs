@@ -1,3 +1,4 @@
+using System.IO.IsolatedStorage;
 using Xunit;
 
 namespace Safehouse.Tests
@@ -20,8 +21,19 @@ namespace Safehouse.Tests
         {
             SetPassword("abc");
             Run("tap 设置", "type UserPasswordBox1 new", "type UserPasswordBox2 new", "tap changepassbtn");
+            Assert.NotEqual("new", IsolatedStorageSettings.ApplicationSettings["UserPassword"]);
             Login("new");
             Assert.StartsWith("== ContactsPage", Show());
+        }
+
+        [Fact]
+        public void PasswordStoredAsTextStillOpensAndIsThenStoredHashed()
+        {
+            SetPassword("abc");
+            IsolatedStorageSettings.ApplicationSettings["UserPassword"] = "old";
+            Login("old");
+            Assert.StartsWith("== ContactsPage", Show());
+            Assert.NotEqual("old", IsolatedStorageSettings.ApplicationSettings["UserPassword"]);
         }
 
         [Fact]
