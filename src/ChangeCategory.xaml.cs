@@ -20,7 +20,7 @@ namespace Safehouse
         public ChangeCategory()
         {
             InitializeComponent();
-            IEnumerable<ContactCategory> results = from ContactCategory todo in App.ViewModel2.AllContactCategories.Cast<ContactCategory>()
+            IEnumerable<ContactCategory> results = from todo in App.ViewModel2.AllContactCategories
                                                    select todo;
             listPicker.ItemsSource = App.ViewModel2.AllContactCategories;
         }
@@ -32,13 +32,13 @@ namespace Safehouse
                 loginpopup.IsOpen = true;
             }
 
-            var ContactToShow = (from SafehouseContact todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>()
+            var ContactToShow = (from todo in App.ViewModel.AllSafehouseContacts
                                  where todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])
                                  select todo).FirstOrDefault();
 
             ContactNameBlock.Text = ContactToShow.LFNname;
 
-            var PreviousCategory = (from ContactCategory todo in App.ViewModel2.AllContactCategories.Cast<ContactCategory>()
+            var PreviousCategory = (from todo in App.ViewModel2.AllContactCategories
                                     where todo.Id == ContactToShow.CategoryId
                                     select todo).FirstOrDefault();
 
@@ -60,7 +60,7 @@ namespace Safehouse
 
         private void Save_Click(object sender, EventArgs e)
         {
-            var ContactToSave = (from SafehouseContact todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>()
+            var ContactToSave = (from todo in App.ViewModel.AllSafehouseContacts
                                  where todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])
                                  select todo).FirstOrDefault();
 

@@ -66,7 +66,7 @@ namespace Safehouse
             
             
             
-            IEnumerable<SafehouseContact> thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() select todo;
+            IEnumerable<SafehouseContact> thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts select todo;
             int itemsCounter = 0;
             int chosenitem = 0;
             ContactsPivot.Items.Clear();
@@ -85,7 +85,7 @@ namespace Safehouse
                 if ((Application.Current as App).IsTrial)
                 {
                     listBox[itemsCounter].ItemTemplate = base.Resources["ContactItemTemplateLFN"] as DataTemplate;
-                    thespecificcontactcollectiontobind = (from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() where todo.CategoryId == category.Id select todo).OrderBy(todo => todo.LFNname).Take(5);
+                    thespecificcontactcollectiontobind = (from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo).OrderBy(todo => todo.LFNname).Take(5);
                     if (!this.ApplicationBar.MenuItems.Contains(MenuItem1))
                     {
                         this.ApplicationBar.MenuItems.Add(MenuItem1);
@@ -98,25 +98,25 @@ namespace Safehouse
                     {
 
                         case "LFN":                        
-                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() where todo.CategoryId == category.Id select todo;
+                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
                             thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(todo => todo.LFNname);
                             listBox[itemsCounter].ItemTemplate = base.Resources["ContactItemTemplateLFN"] as DataTemplate;
                             break;
 
                         case "FLN":
-                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() where todo.CategoryId == category.Id select todo;
+                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
                             thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(todo => todo.FLNname);
                             listBox[itemsCounter].ItemTemplate = base.Resources["ContactItemTemplateFLN"] as DataTemplate;
                             break;
 
                         case "NFL":
-                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() where todo.CategoryId == category.Id select todo;
+                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
                             thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(todo => todo.NFLname);
                             listBox[itemsCounter].ItemTemplate = base.Resources["ContactItemTemplateNFL"] as DataTemplate;
                             break;
 
                         case "NLF":
-                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() where todo.CategoryId == category.Id select todo;
+                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
                             thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(todo => todo.NLFname);
                             listBox[itemsCounter].ItemTemplate = base.Resources["ContactItemTemplateNLF"] as DataTemplate;
                             break;
@@ -128,7 +128,7 @@ namespace Safehouse
                 g.Children.Add(listBox[itemsCounter]);
                 pi.Content = g;
                 ContactsPivot.Items.Add(pi);
-                if ((string)this.NavigationContext.QueryString["categoryid"] == Convert.ToString(category.Id))
+                if (this.NavigationContext.QueryString["categoryid"] == Convert.ToString(category.Id))
                 {
                     chosenitem = itemsCounter;
                 }
@@ -146,7 +146,7 @@ namespace Safehouse
         {
             PivotItem PivotItemWheTheUserOnClicktheAddContactButton = ContactsPivot.SelectedItem as PivotItem;            
             String PivotItemName = PivotItemWheTheUserOnClicktheAddContactButton.Header as String;
-            ContactCategory category = App.ViewModel2.AllContactCategories.Cast<ContactCategory>().Where(todo => todo.Name == PivotItemName).FirstOrDefault();
+            ContactCategory category = App.ViewModel2.AllContactCategories.Where(todo => todo.Name == PivotItemName).FirstOrDefault();
             string parameter = String.Format("/EditMyContact.xaml?newcontact=true&newcontactcategory={0}", category.Id);
             NavigationService.Navigate(new Uri(parameter, UriKind.Relative));
 
@@ -176,7 +176,7 @@ namespace Safehouse
         {
             PivotItem PivotItemWheTheUserOnClicktheDeleteCategoryButton = ContactsPivot.SelectedItem as PivotItem;
             String PivotItemName = PivotItemWheTheUserOnClicktheDeleteCategoryButton.Header as String;
-            ContactCategory wantedcategory = App.ViewModel2.AllContactCategories.Cast<ContactCategory>().Where(todo => todo.Name == PivotItemName).FirstOrDefault();
+            ContactCategory wantedcategory = App.ViewModel2.AllContactCategories.Where(todo => todo.Name == PivotItemName).FirstOrDefault();
 
 
             if (wantedcategory.Id == 1)
@@ -187,7 +187,7 @@ namespace Safehouse
             {
                 if (MessageBox.Show("您确定要删除这个分类吗? 其下的联系人将被移动到默认分类", "删除分类", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
-                    IEnumerable<SafehouseContact> specificcontactwithspecificcategory = from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() where todo.CategoryId == wantedcategory.Id select todo;
+                    IEnumerable<SafehouseContact> specificcontactwithspecificcategory = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == wantedcategory.Id select todo;
                     foreach (SafehouseContact contact in specificcontactwithspecificcategory)
                     {
                         contact.CategoryId = 1;
@@ -207,7 +207,7 @@ namespace Safehouse
                     int counter = 0;
                     foreach (ContactCategory category in App.ViewModel2.AllContactCategories)
                     {
-                        thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() where todo.CategoryId == category.Id select todo;
+                        thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
                         listBox[counter].ItemsSource = thespecificcontactcollectiontobind;
                         counter++;
                     }
@@ -248,7 +248,7 @@ namespace Safehouse
         {
             MenuItem mitem = sender as MenuItem;
             SafehouseContact chosencontact = mitem.DataContext as SafehouseContact;
-            IEnumerable<SafehouseContact> specificcontact = from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() where todo.ContactId == chosencontact.ContactId select todo;
+            IEnumerable<SafehouseContact> specificcontact = from todo in App.ViewModel.AllSafehouseContacts where todo.ContactId == chosencontact.ContactId select todo;
             App.ViewModel.DeleteSafehouseContact(specificcontact.FirstOrDefault());
             App.ViewModel.SaveChangesToDB();
 
@@ -259,7 +259,7 @@ namespace Safehouse
             int counter = 0;
             foreach (ContactCategory category in App.ViewModel2.AllContactCategories)
             {
-                thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>() where todo.CategoryId == category.Id select todo;
+                thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
                 listBox[counter].ItemsSource = thespecificcontactcollectiontobind;
                 counter++;
             }

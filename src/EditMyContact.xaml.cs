@@ -204,7 +204,7 @@ namespace Safehouse
             {
                 // The contact id comes from the query string and is matched against the loaded
                 // view-model list. FirstOrDefault yields null when no contact matches.
-                SafehouseContact editcontact = App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>().Where(todo => todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])).FirstOrDefault();
+                SafehouseContact editcontact = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])).FirstOrDefault();
                 app.editContact = editcontact;
             }
             // A contact without a stored photo keeps whatever image the page markup defines.

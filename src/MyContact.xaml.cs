@@ -44,8 +44,8 @@ namespace Safehouse
 
             (System.Windows.Application.Current as App).newContactFlag = false;
 
-            var query2 = App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>().Where(todo => todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"]));
-            SafehouseContact contactToGet = query2.FirstOrDefault<SafehouseContact>();
+            var query2 = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"]));
+            SafehouseContact contactToGet = query2.FirstOrDefault();
             mycontact = contactToGet;
 
             contactname = mycontact.Title + " " + mycontact.FirstName + " " + mycontact.MiddleName + " " + mycontact.LastName + " " + mycontact.Suffix;
@@ -453,8 +453,8 @@ namespace Safehouse
         // Delete the current contact and go back to prior page
         private void ApplicationBarMenuItem_Click(object sender, EventArgs e)
         {
-            var query = App.ViewModel.AllSafehouseContacts.Cast<SafehouseContact>().Where(todo => todo.ContactId == mycontact.ContactId);
-            SafehouseContact contactToDelete = query.FirstOrDefault<SafehouseContact>();
+            var query = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == mycontact.ContactId);
+            SafehouseContact contactToDelete = query.FirstOrDefault();
 
             string page = string.Format("/ContactsPage.xaml?categoryid={0}", contactToDelete.CategoryId);
             

@@ -48,7 +48,7 @@ namespace Safehouse
                     if ((CategoryNewNameBox.Text.Length > 0) && (samefoldernamebool == false))
                     {
                     var todoForRenaming =
-                            from ContactCategory todo in App.ViewModel2.AllContactCategories
+                            from todo in App.ViewModel2.AllContactCategories
                                                       where todo.Name == NavigationContext.QueryString["ID"]
                                                       select todo;
 

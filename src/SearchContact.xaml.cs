@@ -49,7 +49,7 @@ namespace Safehouse
 
         private void SearchBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var todos = from SafehouseContact todo in App.ViewModel.AllSafehouseContacts
+            var todos = from todo in App.ViewModel.AllSafehouseContacts
                         where (todo.LFNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase) || todo.FLNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase))
                         select todo;
             this.SearchListBox.ItemsSource = todos;
@@ -79,7 +79,7 @@ namespace Safehouse
             SafehouseContact chosencontact = thisitem.DataContext as SafehouseContact;
 
             var todoForDeleting =
-                    from SafehouseContact todo in App.ViewModel.AllSafehouseContacts
+                    from todo in App.ViewModel.AllSafehouseContacts
                                               where todo.ContactId == chosencontact.ContactId
                                               select todo;
 
@@ -90,7 +90,7 @@ namespace Safehouse
 
             App.ViewModel.LoadCollectionsFromDatabase();
 
-            var todos = from SafehouseContact todo in App.ViewModel.AllSafehouseContacts
+            var todos = from todo in App.ViewModel.AllSafehouseContacts
                         where (todo.LFNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase) || todo.FLNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase))
                         select todo;
             this.SearchListBox.ItemsSource = todos;

@@ -29,7 +29,7 @@ namespace Safehouse.CategoryModel
 
         public void LoadCollectionsFromDatabase()
         {
-            var categoriesInDB = from ContactCategory todo in categoryDB.MyCategories
+            var categoriesInDB = from todo in categoryDB.MyCategories
                                  select todo;
             AllContactCategories = new ObservableCollection<ContactCategory>(categoriesInDB);
         }

@@ -29,7 +29,7 @@ namespace Safehouse.ContactModel
 
         public void LoadCollectionsFromDatabase()
         {
-            var contactsInDB = from SafehouseContact todo in safehouseDB.MyContacts
+            var contactsInDB = from todo in safehouseDB.MyContacts
                                select todo;
             AllSafehouseContacts = new ObservableCollection<SafehouseContact>(contactsInDB);
         }
