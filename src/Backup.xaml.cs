@@ -79,12 +79,9 @@ namespace Safehouse
             if (e.Error == null)
             {
                 infoTextBlock.Text = "正在加载文件夹...";
-                List<object> data;
-                var result = e.Result;
-                data = (List<object>)result["data"];
-                foreach (object obj in data)
+                List<object> data = (List<object>)e.Result["data"];
+                foreach (IDictionary<string, object> folder in data)
                 {
-                    var folder = (Dictionary<string, object>)obj;
                     if (folder["name"].ToString() == skyDriveFolderName)
                         skyDriveFolderID = folder["id"].ToString();
                 }
@@ -129,8 +126,7 @@ namespace Safehouse
             {
                 infoTextBlock.Text = "准备备份.";
                 dateTextBlock.Text = "这里没有可还原的备份.";
-                var result = (Dictionary<string, object>)e.Result;
-                skyDriveFolderID = result["id"].ToString();
+                skyDriveFolderID = e.Result["id"].ToString();
                 buttonBackup.IsEnabled = true;
             }
             else
@@ -335,10 +331,7 @@ namespace Safehouse
                 MessageBox.Show(e.Error.Message);
                 return;
             }
-            List<object> data;
-            var result = e.Result;
-            var now = DateTime.UtcNow;
-            data = (List<object>)result["data"];
+            List<object> data = (List<object>)e.Result["data"];
             foreach (IDictionary<string, object> file in data)
             {
                 if (((string)file["name"]).Equals(fileName))

@@ -20,8 +20,6 @@ namespace Safehouse
         public ChangeCategory()
         {
             InitializeComponent();
-            IEnumerable<ContactCategory> results = from todo in App.ViewModel2.AllContactCategories
-                                                   select todo;
             listPicker.ItemsSource = App.ViewModel2.AllContactCategories;
         }
 
@@ -50,8 +48,6 @@ namespace Safehouse
         private void listPicker_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ListPicker temp = sender as ListPicker;
-
-            ListPickerItem item = listPicker.ItemContainerGenerator.ContainerFromItem(temp.SelectedItem) as ListPickerItem;
 
             ContactCategory SelectedCategory = temp.SelectedItem as ContactCategory;
 

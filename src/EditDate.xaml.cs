@@ -36,8 +36,7 @@ namespace Safehouse
                 {
                     case 0:
                         ApplicationTitle.Text = "编辑生日";
-                        DateTime isitblank = a.editContact.Birthday;
-                        if (isitblank.CompareTo(blankdate) == 0)
+                        if (a.editContact.Birthday.CompareTo(blankdate) == 0)
                         {
                             datepicker.Value = DateTime.Today;
                         }

@@ -204,8 +204,7 @@ namespace Safehouse
             {
                 // The contact id comes from the query string and is matched against the loaded
                 // view-model list. FirstOrDefault yields null when no contact matches.
-                SafehouseContact editcontact = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])).FirstOrDefault();
-                app.editContact = editcontact;
+                app.editContact = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])).FirstOrDefault();
             }
             // A contact without a stored photo keeps whatever image the page markup defines.
             if (app.editContact.UserImage != null)
@@ -657,7 +656,6 @@ namespace Safehouse
             if (listisopen == true)
             {
                 OtherType item = (sender as ListPicker).SelectedItem as OtherType;
-                (listPicker).ItemContainerGenerator.ContainerFromItem(item);
                 listisopen = false;
                 // Each Id maps to a fixed editor page and type value. The Id stays attached to its
                 // item, not to its position, so removing an entry from the list does not shift

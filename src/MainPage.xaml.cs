@@ -84,8 +84,7 @@ namespace Safehouse
             abtPrm.Title = "联系人加密";
             abtPrm.Footer = "http://www.contosoapps.example\nfeedback@contosoapps.example";
             abtPrm.VersionNumber = "版本 1.2";
-            DefaultAboutPrompt body = new DefaultAboutPrompt();
-            abtPrm.Body = body;
+            abtPrm.Body = new DefaultAboutPrompt();
             abtPrm.Show();
         }
 

@@ -44,9 +44,7 @@ namespace Safehouse
 
             (System.Windows.Application.Current as App).newContactFlag = false;
 
-            var query2 = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"]));
-            SafehouseContact contactToGet = query2.FirstOrDefault();
-            mycontact = contactToGet;
+            mycontact = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])).FirstOrDefault();
 
             contactname = mycontact.Title + " " + mycontact.FirstName + " " + mycontact.MiddleName + " " + mycontact.LastName + " " + mycontact.Suffix;
             contactname = contactname.Trim();
@@ -453,8 +451,7 @@ namespace Safehouse
         // Delete the current contact and go back to prior page
         private void ApplicationBarMenuItem_Click(object sender, EventArgs e)
         {
-            var query = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == mycontact.ContactId);
-            SafehouseContact contactToDelete = query.FirstOrDefault();
+            SafehouseContact contactToDelete = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == mycontact.ContactId).FirstOrDefault();
 
             string page = string.Format("/ContactsPage.xaml?categoryid={0}", contactToDelete.CategoryId);
             
@@ -471,7 +468,6 @@ namespace Safehouse
                 ListPicker picker = sender as ListPicker;
                 PhoneType item = picker.SelectedItem as PhoneType;
 
-                listPicker.ItemContainerGenerator.ContainerFromItem(item);
                 listisopen = false;
 
                 SmsComposeTask sms = new SmsComposeTask();

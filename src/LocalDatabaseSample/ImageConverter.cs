@@ -18,8 +18,7 @@ namespace LocalDatabaseSample
             if (value is byte[])
             {
                 MemoryStream ms = new MemoryStream(value as byte[]);
-                WriteableBitmap wb = PictureDecoder.DecodeJpeg(ms, 200, 200);
-                return wb;
+                return PictureDecoder.DecodeJpeg(ms, 200, 200);
             }
             return null;
         }

@@ -256,22 +256,6 @@ namespace System.Windows.Controls
         }
     }
 
-    public class ItemContainerGenerator
-    {
-        private readonly ItemsControl owner;
-
-        internal ItemContainerGenerator(ItemsControl owner)
-        {
-            this.owner = owner;
-        }
-
-        public DependencyObject ContainerFromItem(object item)
-        {
-            int index = owner.View.IndexOf(item);
-            return index < 0 ? null : owner.Containers[index];
-        }
-    }
-
     /// <summary>
     /// Items come from ItemsSource, read when it is set (as for a plain IEnumerable), else from Items.
     /// Each is shown through ItemTemplate with the item as its DataContext.
@@ -285,12 +269,9 @@ namespace System.Windows.Controls
 
         public ItemCollection Items { get; }
 
-        public ItemContainerGenerator ItemContainerGenerator { get; }
-
         public ItemsControl()
         {
             Items = new ItemCollection(this);
-            ItemContainerGenerator = new ItemContainerGenerator(this);
         }
 
         public IEnumerable ItemsSource

@@ -112,10 +112,6 @@ namespace Microsoft.Phone.Controls
         }
     }
 
-    public class ListPickerItem : ContentControl
-    {
-    }
-
     public class ListPicker : Selector
     {
         internal bool IsOpen;
