@@ -30,15 +30,15 @@ namespace Safehouse
                 loginpopup.IsOpen = true;
             }
 
-            var ContactToShow = (from todo in App.ViewModel.AllSafehouseContacts
-                                 where todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])
-                                 select todo).FirstOrDefault();
+            var ContactToShow = (from contact in App.ViewModel.AllSafehouseContacts
+                                 where contact.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])
+                                 select contact).FirstOrDefault();
 
             ContactNameBlock.Text = ContactToShow.LFNname;
 
-            var PreviousCategory = (from todo in App.ViewModel2.AllContactCategories
-                                    where todo.Id == ContactToShow.CategoryId
-                                    select todo).FirstOrDefault();
+            var PreviousCategory = (from category in App.ViewModel2.AllContactCategories
+                                    where category.Id == ContactToShow.CategoryId
+                                    select category).FirstOrDefault();
 
             CategoryBlock.Text = PreviousCategory.Name;
 
@@ -47,18 +47,18 @@ namespace Safehouse
 
         private void listPicker_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ListPicker temp = sender as ListPicker;
+            ListPicker picker = sender as ListPicker;
 
-            ContactCategory SelectedCategory = temp.SelectedItem as ContactCategory;
+            ContactCategory SelectedCategory = picker.SelectedItem as ContactCategory;
 
             category = SelectedCategory.Id;
         }
 
         private void Save_Click(object sender, EventArgs e)
         {
-            var ContactToSave = (from todo in App.ViewModel.AllSafehouseContacts
-                                 where todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])
-                                 select todo).FirstOrDefault();
+            var ContactToSave = (from contact in App.ViewModel.AllSafehouseContacts
+                                 where contact.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])
+                                 select contact).FirstOrDefault();
 
             ContactToSave.CategoryId = category;
 

@@ -66,7 +66,7 @@ namespace Safehouse
             
             
             
-            IEnumerable<SafehouseContact> thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts select todo;
+            IEnumerable<SafehouseContact> thespecificcontactcollectiontobind = from contact in App.ViewModel.AllSafehouseContacts select contact;
             int itemsCounter = 0;
             int chosenitem = 0;
             ContactsPivot.Items.Clear();
@@ -85,7 +85,7 @@ namespace Safehouse
                 if ((Application.Current as App).IsTrial)
                 {
                     listBox[itemsCounter].ItemTemplate = base.Resources["ContactItemTemplateLFN"] as DataTemplate;
-                    thespecificcontactcollectiontobind = (from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo).OrderBy(todo => todo.LFNname).Take(5);
+                    thespecificcontactcollectiontobind = (from contact in App.ViewModel.AllSafehouseContacts where contact.CategoryId == category.Id select contact).OrderBy(contact => contact.LFNname).Take(5);
                     if (!this.ApplicationBar.MenuItems.Contains(MenuItem1))
                     {
                         this.ApplicationBar.MenuItems.Add(MenuItem1);
@@ -98,26 +98,26 @@ namespace Safehouse
                     {
 
                         case "LFN":                        
-                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
-                            thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(todo => todo.LFNname);
+                            thespecificcontactcollectiontobind = from contact in App.ViewModel.AllSafehouseContacts where contact.CategoryId == category.Id select contact;
+                            thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(contact => contact.LFNname);
                             listBox[itemsCounter].ItemTemplate = base.Resources["ContactItemTemplateLFN"] as DataTemplate;
                             break;
 
                         case "FLN":
-                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
-                            thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(todo => todo.FLNname);
+                            thespecificcontactcollectiontobind = from contact in App.ViewModel.AllSafehouseContacts where contact.CategoryId == category.Id select contact;
+                            thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(contact => contact.FLNname);
                             listBox[itemsCounter].ItemTemplate = base.Resources["ContactItemTemplateFLN"] as DataTemplate;
                             break;
 
                         case "NFL":
-                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
-                            thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(todo => todo.NFLname);
+                            thespecificcontactcollectiontobind = from contact in App.ViewModel.AllSafehouseContacts where contact.CategoryId == category.Id select contact;
+                            thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(contact => contact.NFLname);
                             listBox[itemsCounter].ItemTemplate = base.Resources["ContactItemTemplateNFL"] as DataTemplate;
                             break;
 
                         case "NLF":
-                            thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
-                            thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(todo => todo.NLFname);
+                            thespecificcontactcollectiontobind = from contact in App.ViewModel.AllSafehouseContacts where contact.CategoryId == category.Id select contact;
+                            thespecificcontactcollectiontobind = thespecificcontactcollectiontobind.OrderBy(contact => contact.NLFname);
                             listBox[itemsCounter].ItemTemplate = base.Resources["ContactItemTemplateNLF"] as DataTemplate;
                             break;
 
@@ -146,7 +146,7 @@ namespace Safehouse
         {
             PivotItem PivotItemWheTheUserOnClicktheAddContactButton = ContactsPivot.SelectedItem as PivotItem;            
             String PivotItemName = PivotItemWheTheUserOnClicktheAddContactButton.Header as String;
-            ContactCategory category = App.ViewModel2.AllContactCategories.Where(todo => todo.Name == PivotItemName).FirstOrDefault();
+            ContactCategory category = App.ViewModel2.AllContactCategories.Where(candidate => candidate.Name == PivotItemName).FirstOrDefault();
             string parameter = String.Format("/EditMyContact.xaml?newcontact=true&newcontactcategory={0}", category.Id);
             NavigationService.Navigate(new Uri(parameter, UriKind.Relative));
 
@@ -176,7 +176,7 @@ namespace Safehouse
         {
             PivotItem PivotItemWheTheUserOnClicktheDeleteCategoryButton = ContactsPivot.SelectedItem as PivotItem;
             String PivotItemName = PivotItemWheTheUserOnClicktheDeleteCategoryButton.Header as String;
-            ContactCategory wantedcategory = App.ViewModel2.AllContactCategories.Where(todo => todo.Name == PivotItemName).FirstOrDefault();
+            ContactCategory wantedcategory = App.ViewModel2.AllContactCategories.Where(candidate => candidate.Name == PivotItemName).FirstOrDefault();
 
 
             if (wantedcategory.Id == 1)
@@ -187,7 +187,7 @@ namespace Safehouse
             {
                 if (MessageBox.Show("您确定要删除这个分类吗? 其下的联系人将被移动到默认分类", "删除分类", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
-                    IEnumerable<SafehouseContact> specificcontactwithspecificcategory = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == wantedcategory.Id select todo;
+                    IEnumerable<SafehouseContact> specificcontactwithspecificcategory = from contact in App.ViewModel.AllSafehouseContacts where contact.CategoryId == wantedcategory.Id select contact;
                     foreach (SafehouseContact contact in specificcontactwithspecificcategory)
                     {
                         contact.CategoryId = 1;
@@ -207,7 +207,7 @@ namespace Safehouse
                     int counter = 0;
                     foreach (ContactCategory category in App.ViewModel2.AllContactCategories)
                     {
-                        thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
+                        thespecificcontactcollectiontobind = from contact in App.ViewModel.AllSafehouseContacts where contact.CategoryId == category.Id select contact;
                         listBox[counter].ItemsSource = thespecificcontactcollectiontobind;
                         counter++;
                     }
@@ -248,7 +248,7 @@ namespace Safehouse
         {
             MenuItem mitem = sender as MenuItem;
             SafehouseContact chosencontact = mitem.DataContext as SafehouseContact;
-            IEnumerable<SafehouseContact> specificcontact = from todo in App.ViewModel.AllSafehouseContacts where todo.ContactId == chosencontact.ContactId select todo;
+            IEnumerable<SafehouseContact> specificcontact = from contact in App.ViewModel.AllSafehouseContacts where contact.ContactId == chosencontact.ContactId select contact;
             App.ViewModel.DeleteSafehouseContact(specificcontact.FirstOrDefault());
             App.ViewModel.SaveChangesToDB();
 
@@ -259,7 +259,7 @@ namespace Safehouse
             int counter = 0;
             foreach (ContactCategory category in App.ViewModel2.AllContactCategories)
             {
-                thespecificcontactcollectiontobind = from todo in App.ViewModel.AllSafehouseContacts where todo.CategoryId == category.Id select todo;
+                thespecificcontactcollectiontobind = from contact in App.ViewModel.AllSafehouseContacts where contact.CategoryId == category.Id select contact;
                 listBox[counter].ItemsSource = thespecificcontactcollectiontobind;
                 counter++;
             }

@@ -204,7 +204,7 @@ namespace Safehouse
             {
                 // The contact id comes from the query string and is matched against the loaded
                 // view-model list. FirstOrDefault yields null when no contact matches.
-                app.editContact = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])).FirstOrDefault();
+                app.editContact = App.ViewModel.AllSafehouseContacts.Where(contact => contact.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])).FirstOrDefault();
             }
             // A contact without a stored photo keeps whatever image the page markup defines.
             if (app.editContact.UserImage != null)

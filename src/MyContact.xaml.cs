@@ -44,7 +44,7 @@ namespace Safehouse
 
             (System.Windows.Application.Current as App).newContactFlag = false;
 
-            mycontact = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])).FirstOrDefault();
+            mycontact = App.ViewModel.AllSafehouseContacts.Where(contact => contact.ContactId == Convert.ToInt16(NavigationContext.QueryString["contactid"])).FirstOrDefault();
 
             contactname = mycontact.Title + " " + mycontact.FirstName + " " + mycontact.MiddleName + " " + mycontact.LastName + " " + mycontact.Suffix;
             contactname = contactname.Trim();
@@ -451,7 +451,7 @@ namespace Safehouse
         // Delete the current contact and go back to prior page
         private void ApplicationBarMenuItem_Click(object sender, EventArgs e)
         {
-            SafehouseContact contactToDelete = App.ViewModel.AllSafehouseContacts.Where(todo => todo.ContactId == mycontact.ContactId).FirstOrDefault();
+            SafehouseContact contactToDelete = App.ViewModel.AllSafehouseContacts.Where(contact => contact.ContactId == mycontact.ContactId).FirstOrDefault();
 
             string page = string.Format("/ContactsPage.xaml?categoryid={0}", contactToDelete.CategoryId);
             

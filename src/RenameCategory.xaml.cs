@@ -47,12 +47,12 @@ namespace Safehouse
                 {
                     if ((CategoryNewNameBox.Text.Length > 0) && (samefoldernamebool == false))
                     {
-                    var todoForRenaming =
-                            from todo in App.ViewModel2.AllContactCategories
-                                                      where todo.Name == NavigationContext.QueryString["ID"]
-                                                      select todo;
+                    var categoryForRenaming =
+                            from category in App.ViewModel2.AllContactCategories
+                                                      where category.Name == NavigationContext.QueryString["ID"]
+                                                      select category;
 
-                    ContactCategory currentCategory = todoForRenaming.FirstOrDefault();
+                    ContactCategory currentCategory = categoryForRenaming.FirstOrDefault();
 
                     currentCategory.Name = this.CategoryNewNameBox.Text;
 

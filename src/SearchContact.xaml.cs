@@ -49,10 +49,10 @@ namespace Safehouse
 
         private void SearchBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var todos = from todo in App.ViewModel.AllSafehouseContacts
-                        where (todo.LFNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase) || todo.FLNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase))
-                        select todo;
-            this.SearchListBox.ItemsSource = todos;
+            var contacts = from contact in App.ViewModel.AllSafehouseContacts
+                        where (contact.LFNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase) || contact.FLNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase))
+                        select contact;
+            this.SearchListBox.ItemsSource = contacts;
         }
 
         private void Contactbtn_Click(object sender, RoutedEventArgs e)
@@ -78,22 +78,22 @@ namespace Safehouse
             MenuItem thisitem = sender as MenuItem;
             SafehouseContact chosencontact = thisitem.DataContext as SafehouseContact;
 
-            var todoForDeleting =
-                    from todo in App.ViewModel.AllSafehouseContacts
-                                              where todo.ContactId == chosencontact.ContactId
-                                              select todo;
+            var contactForDeleting =
+                    from contact in App.ViewModel.AllSafehouseContacts
+                                              where contact.ContactId == chosencontact.ContactId
+                                              select contact;
 
-            SafehouseContact thiscontact = todoForDeleting.FirstOrDefault();
+            SafehouseContact thiscontact = contactForDeleting.FirstOrDefault();
 
             App.ViewModel.DeleteSafehouseContact(thiscontact);
             App.ViewModel.SaveChangesToDB();
 
             App.ViewModel.LoadCollectionsFromDatabase();
 
-            var todos = from todo in App.ViewModel.AllSafehouseContacts
-                        where (todo.LFNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase) || todo.FLNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase))
-                        select todo;
-            this.SearchListBox.ItemsSource = todos;
+            var contacts = from contact in App.ViewModel.AllSafehouseContacts
+                        where (contact.LFNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase) || contact.FLNname.StartsWith(SearchBox.Text, StringComparison.OrdinalIgnoreCase))
+                        select contact;
+            this.SearchListBox.ItemsSource = contacts;
         }
 
         private void popupokbtn_Click(object sender, RoutedEventArgs e)

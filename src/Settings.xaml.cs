@@ -35,8 +35,8 @@ namespace Safehouse
                 settings.Add("UserLoggedIn", true);
                 settings.Save();
                 //adding folders
-                ContactCategory contactsName = new ContactCategory() {Name = "联系人"};
-                App.ViewModel2.AddContactCategory(contactsName);
+                ContactCategory defaultCategory = new ContactCategory() {Name = "联系人"};
+                App.ViewModel2.AddContactCategory(defaultCategory);
 
                 App.ViewModel2.LoadCollectionsFromDatabase();
                 MessageBox.Show("这是您第一次使用该应用程序. 请设置一个密码");

@@ -29,8 +29,8 @@ namespace Safehouse.CategoryModel
 
         public void LoadCollectionsFromDatabase()
         {
-            var categoriesInDB = from todo in categoryDB.MyCategories
-                                 select todo;
+            var categoriesInDB = from category in categoryDB.MyCategories
+                                 select category;
             AllContactCategories = new ObservableCollection<ContactCategory>(categoriesInDB);
         }
 

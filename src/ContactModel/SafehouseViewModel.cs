@@ -29,8 +29,8 @@ namespace Safehouse.ContactModel
 
         public void LoadCollectionsFromDatabase()
         {
-            var contactsInDB = from todo in safehouseDB.MyContacts
-                               select todo;
+            var contactsInDB = from contact in safehouseDB.MyContacts
+                               select contact;
             AllSafehouseContacts = new ObservableCollection<SafehouseContact>(contactsInDB);
         }
 
