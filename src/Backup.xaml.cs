@@ -23,15 +23,15 @@ namespace Safehouse
 
         private string skyDriveFolderName = "Safehouse Backup";
         private string skyDriveFolderID = string.Empty;
-        private string fileName = "ContactBackup.sdf";
-        private string fileName2 = "CategoryBackup.sdf";
+        private string contactFileName = "ContactBackup.sdf";
+        private string categoryFileName = "CategoryBackup.sdf";
         private LiveConnectClient client;
         private LiveConnectSession session;
-        private string fileID;
-        private string fileID2;
+        private string contactFileID;
+        private string categoryFileID;
         private IsolatedStorageFileStream readStream;
 
-        private bool flag1 = true;
+        private bool downloadingContacts = true;
 
         public Backup()
         {
@@ -45,7 +45,7 @@ namespace Safehouse
             IsolatedStorageFile SafehouseStore = IsolatedStorageFile.GetUserStoreForApplication();
             if (SafehouseStore.FileExists("ContactRestore.sdf"))
             {
-                download2();
+                downloadCategories();
             }
         }
 
@@ -117,7 +117,7 @@ namespace Safehouse
             }
 
             if (MessageBox.Show("您确定要备份吗? 这将覆盖Skydrive上存在的备份!", "备份?", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
-                UploadFile();
+                UploadContacts();
         }
 
         private void CreateFolder_Completed(object sender, LiveOperationCompletedEventArgs e)
@@ -134,11 +134,11 @@ namespace Safehouse
         }
 
 
-        public void UploadFile()
+        public void UploadContacts()
         {
             if (skyDriveFolderID != string.Empty)
             {
-                client.UploadCompleted += new EventHandler<LiveOperationCompletedEventArgs>(ISFile_UploadCompleted);
+                client.UploadCompleted += new EventHandler<LiveOperationCompletedEventArgs>(ContactFile_UploadCompleted);
                 infoTextBlock.Text = "正在备份...";
                 dateTextBlock.Text = "";
                 try
@@ -146,9 +146,9 @@ namespace Safehouse
                     using (var SafehouseIsolatedStore = IsolatedStorageFile.GetUserStoreForApplication())
                     {
                         // save with new name
-                        SafehouseIsolatedStore.CopyFile("Contact.sdf", "ContactBackup.sdf", true);
-                        readStream = SafehouseIsolatedStore.OpenFile("ContactBackup.sdf", FileMode.Open, FileAccess.Read);
-                        client.UploadAsync(skyDriveFolderID, fileName, readStream, OverwriteOption.Overwrite);
+                        SafehouseIsolatedStore.CopyFile("Contact.sdf", contactFileName, true);
+                        readStream = SafehouseIsolatedStore.OpenFile(contactFileName, FileMode.Open, FileAccess.Read);
+                        client.UploadAsync(skyDriveFolderID, contactFileName, readStream, OverwriteOption.Overwrite);
                     }
                 }
                 catch
@@ -161,11 +161,11 @@ namespace Safehouse
             }
         }
 
-        public void UploadFile2()
+        public void UploadCategories()
         {
             if (skyDriveFolderID != string.Empty)
             {
-                client.UploadCompleted += new EventHandler<LiveOperationCompletedEventArgs>(ISFile_UploadCompleted2);
+                client.UploadCompleted += new EventHandler<LiveOperationCompletedEventArgs>(CategoryFile_UploadCompleted);
                 infoTextBlock.Text = "Backing up...";
                 dateTextBlock.Text = "";
                 try
@@ -173,9 +173,9 @@ namespace Safehouse
                     using (var SafehouseIsolatedStore = IsolatedStorageFile.GetUserStoreForApplication())
                     {
                         // save with new name
-                        SafehouseIsolatedStore.CopyFile("Category.sdf", "CategoryBackup.sdf", true);
-                        readStream = SafehouseIsolatedStore.OpenFile("CategoryBackup.sdf", FileMode.Open, FileAccess.Read);
-                        client.UploadAsync(skyDriveFolderID, fileName2, readStream, OverwriteOption.Overwrite);
+                        SafehouseIsolatedStore.CopyFile("Category.sdf", categoryFileName, true);
+                        readStream = SafehouseIsolatedStore.OpenFile(categoryFileName, FileMode.Open, FileAccess.Read);
+                        client.UploadAsync(skyDriveFolderID, categoryFileName, readStream, OverwriteOption.Overwrite);
                     }
                 }
                 catch
@@ -187,7 +187,7 @@ namespace Safehouse
             }
         }
 
-        private void ISFile_UploadCompleted(object sender, LiveOperationCompletedEventArgs args)
+        private void ContactFile_UploadCompleted(object sender, LiveOperationCompletedEventArgs args)
         {
             if (args.Error == null)
             {
@@ -198,7 +198,7 @@ namespace Safehouse
                 client.GetCompleted += new EventHandler<LiveOperationCompletedEventArgs>(getFiles_GetCompleted);
                 client.GetAsync(skyDriveFolderID + "/files");
 
-                UploadFile2();
+                UploadCategories();
             }
             else
             {
@@ -208,7 +208,7 @@ namespace Safehouse
 
         }
 
-        private void ISFile_UploadCompleted2(object sender, LiveOperationCompletedEventArgs args)
+        private void CategoryFile_UploadCompleted(object sender, LiveOperationCompletedEventArgs args)
         {
             if (args.Error == null)
             {
@@ -237,38 +237,38 @@ namespace Safehouse
 
             if (MessageBox.Show("您确定要还原此备份? 这将覆盖您当前的联系人!", "还原?", MessageBoxButton.OKCancel) != MessageBoxResult.OK)
                 return;
-            download();
+            downloadContacts();
         }
 
-        private void download()
+        private void downloadContacts()
         {
-            if (fileID == null)
+            if (contactFileID == null)
                 MessageBox.Show("这里没有备份!", "错误", MessageBoxButton.OK);
             else
             {
                 infoTextBlock.Text = "正在还原备份...";
-                flag1 = true;
-                client.DownloadAsync(fileID + "/content");
+                downloadingContacts = true;
+                client.DownloadAsync(contactFileID + "/content");
                 client.DownloadCompleted -= client_DownloadCompleted;
                 client.DownloadCompleted += new EventHandler<LiveDownloadCompletedEventArgs>(client_DownloadCompleted);
             }
         }
 
-        private void download2()
+        private void downloadCategories()
         {
-            if (fileID2 == null)
+            if (categoryFileID == null)
                 MessageBox.Show("There is no backup!", "Error", MessageBoxButton.OK);
             else
             {
                 infoTextBlock.Text = "Restoring backup...";
-                client.DownloadAsync(fileID2 + "/content");
+                client.DownloadAsync(categoryFileID + "/content");
             }
         }
 
         private void client_DownloadCompleted(object sender, LiveDownloadCompletedEventArgs e)
         {
             var stream = e.Result;
-            if (flag1 == true)
+            if (downloadingContacts == true)
             {
                 try
                 {
@@ -285,8 +285,8 @@ namespace Safehouse
                             isolatedFileStream.Close();
                         }
                     }
-                    flag1 = false;
-                    download2();
+                    downloadingContacts = false;
+                    downloadCategories();
                 }
                 catch
                 {
@@ -311,7 +311,7 @@ namespace Safehouse
                         }
                     }
                     infoTextBlock.Text = "还原成功!\n请重新启动应用程序以加载还原的备份.";
-                    flag1 = true;
+                    downloadingContacts = true;
                 }
                 catch
                 {
@@ -334,9 +334,9 @@ namespace Safehouse
             List<object> data = (List<object>)e.Result["data"];
             foreach (IDictionary<string, object> file in data)
             {
-                if (((string)file["name"]).Equals(fileName))
+                if (((string)file["name"]).Equals(contactFileName))
                 {
-                    fileID = (string)file["id"];
+                    contactFileID = (string)file["id"];
                     try
                     {
                         DateTimeOffset date = DateTimeOffset.Parse(((string)file["updated_time"]).Substring(0, 19));
@@ -344,9 +344,9 @@ namespace Safehouse
                     catch
                     { }
                 }
-                if (((string)file["name"]).Equals(fileName2))
+                if (((string)file["name"]).Equals(categoryFileName))
                 {
-                    fileID2 = (string)file["id"];
+                    categoryFileID = (string)file["id"];
                     try
                     {
                         DateTimeOffset date = DateTimeOffset.Parse(((string)file["updated_time"]).Substring(0, 19));
@@ -355,7 +355,7 @@ namespace Safehouse
                     { }
                 }
             }
-            if (fileID2 != null)
+            if (categoryFileID != null)
             {
                 try
                 {
